@@ -1,0 +1,306 @@
+using System;
+using System.Globalization;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using EVT.RetailFramework.BusinessTypes;
+using EVT.RetailFramework.DB;
+using EVT.RetailFramework.Entities;
+
+namespace HandheldApp
+{
+    /// <summary>
+    /// Receives goods against the purchase order in the task: each accepted scan adds the entered
+    /// quantity to that product's line, and the line is created when it is missing.
+    /// </summary>
+    public class ReceiveItem : TaskPage<PurchaseOrderTask>
+    {
+        // Url of the page to return to
+        private string returnUrl;
+
+        protected HtmlForm Form1;
+        protected TextBox CodeText;
+        protected TextBox DescriptionText;
+        protected TextBox SupplierText;
+        protected TextBox QuantityText;
+        protected CheckBox SupplierMPQCheckBox;
+        protected Button BackButton;
+        protected Button NewItemButton;
+        protected Button LookupButton;
+        protected Button AcceptButton;
+
+        // Page_Load
+        private void Page_Load(object sender, System.EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                // Only relative, same-site paths are kept, so Back cannot send the device to
+                // another host.
+                if (Request["ReturnUrl"] != null && IsLocalUrl(Request["ReturnUrl"]))
+                {
+                    returnUrl = Request["ReturnUrl"];
+                }
+
+                BusinessId productId = null;
+                // A ProductId in the query string, such as one coming back from the lookup page,
+                // takes precedence over the selected line.
+                if (Request["ProductId"] != null)
+                {
+                    productId = new BusinessId(int.Parse(Request["ProductId"],
+                                                         CultureInfo.InvariantCulture));
+                }
+                else if (!BusinessId.NullId(CurrentTask.SelectedLineId))
+                {
+                    PurchaseOrderLine poLine =
+                        BusinessRegistry.Factory.Load<PurchaseOrderLine>(CurrentTask.SelectedLineId);
+                    productId = poLine.ItemId;
+                }
+
+                if (!BusinessId.NullId(productId))
+                {
+                    Product product = BusinessRegistry.Factory.Load<Product>(productId);
+                    if (product != null)
+                    {
+                        CodeText.Text = (string)product.LookupCode;
+                        UpdateFieldsForProduct(product, SupplierMPQCheckBox.Checked);
+                    }
+                }
+
+                SetFocus(CodeText);
+            }
+        }
+
+        /// <summary>
+        /// Returns false for blank values, for any control character, and for paths starting with
+        /// two slashes or backslashes, such as "//host", which browsers treat as another host.
+        /// </summary>
+        private static bool IsLocalUrl(string url)
+        {
+            string value = url.Trim();
+            if (value.Length == 0)
+            {
+                return false;
+            }
+            foreach (char c in value)
+            {
+                if (Char.IsControl(c))
+                {
+                    return false;
+                }
+            }
+            if ((value[0] == '/' || value[0] == '\\') &&
+                value.Length > 1 && (value[1] == '/' || value[1] == '\\'))
+            {
+                return false;
+            }
+            Uri uri;
+            return Uri.TryCreate(value, UriKind.Relative, out uri);
+        }
+
+        /// <summary>
+        /// returnUrl is stored in view state together with the base state, so it is still set on
+        /// postbacks after Page_Load skipped it.
+        /// </summary>
+        protected override object SaveViewState()
+        {
+            return new object[] { returnUrl, base.SaveViewState() };
+        }
+
+        protected override void LoadViewState(object savedState)
+        {
+            // The order must match SaveViewState: index 0 is returnUrl and index 1 is the base
+            // state.
+            object[] savedValues = (object[])savedState;
+            returnUrl = (string)savedValues[0];
+            base.LoadViewState(savedValues[1]);
+        }
+
+        protected void LookupButton_Click(object sender, System.EventArgs e)
+        {
+            Response.Redirect("ItemLookup.aspx?ReturnUrl=ReceiveItem.aspx");
+        }
+
+        protected void BackButton_Click(object sender, System.EventArgs e)
+        {
+            // Clear the selected line id, because we're not doing anything with it.
+            CurrentTask.SelectedLineId = null;
+
+            // Redirect ends the response, so the SelectPO fallback is reached only when there is
+            // no return URL.
+            if (!String.IsNullOrEmpty(returnUrl))
+            {
+                Response.Redirect(returnUrl);
+            }
+
+            Response.Redirect("SelectPO.aspx");
+        }
+
+        private PurchaseOrderLine GetPurchaseOrderLineByItemId(BusinessId purchaseOrderId, BusinessId itemId)
+        {
+            var qry = BusinessRegistry.Factory.CreateEntity<PurchaseOrderLine>().Query;
+            return (PurchaseOrderLine)qry.QueryPurchaseOrderLineFromItemId(purchaseOrderId, itemId);
+        }
+
+        protected void AcceptButton_Click(object sender, System.EventArgs e)
+        {
+            // Try to determine the product based on the code
+            Product product = EntityHelper.GetProductByLookup(new BusinessString(CodeText.Text), false);
+
+            // Get the purchase order and determine if the product already exists on the PO
+            PurchaseOrder purchaseOrder = EntityContext2.Load<PurchaseOrder>(CurrentTask.PurchaseOrderId);
+            PurchaseOrderLine poLine = GetPurchaseOrderLineByItemId(purchaseOrder.Id, product.Id);
+
+            try
+            {
+                // A new line records Ordered equal to Received because the product was not ordered
+                // on this PO.
+                if (poLine == null)
+                {
+                    // This PO doesn't have this product on it yet, so create the PurchaseOrderLine
+                    poLine = new PurchaseOrderLine();
+                    poLine.ItemId = product.Id;
+                    poLine.ItemDescription = product.Name;
+                    poLine.PurchaseOrderId = purchaseOrder.Id;
+                    poLine.Price = product.Cost;
+                    poLine.Received = Convert.ToInt32(QuantityText.Text);
+                    poLine.Ordered = poLine.Received;
+                }
+                else
+                {
+                    // Just add the quantity to the existing record
+                    poLine.Received += Convert.ToInt32(QuantityText.Text);
+                }
+            }
+            catch (FormatException)
+            {
+                // A non-numeric quantity leaves the line unsaved and returns the focus to the
+                // quantity box.
+                DisplayAlert("Quantity is invalid.");
+                SetFocus(QuantityText);
+                return;
+            }
+
+            poLine.EntityMapper.Save(poLine);
+
+            // Clear this value so that the next entry will create a new PO line rather
+            // than overwriting this one.
+            CurrentTask.SelectedLineId = null;
+
+            CodeText.Text = "";
+            DescriptionText.Text = "";
+            SupplierText.Text = "";
+            SupplierText.CssClass = "CssText";
+            QuantityText.Text = "";
+            // Accept stays disabled until the next code resolves to a product.
+            AcceptButton.Enabled = false;
+        }
+
+        private void UpdateFieldsForProductId(BusinessId id, bool useMPQ)
+        {
+            Product product = BusinessRegistry.Factory.Load<Product>(id);
+            UpdateFieldsForProduct(product, useMPQ);
+        }
+
+        private void UpdateFieldsForProductLookup(BusinessString lookupCode, bool useMPQ)
+        {
+            var product = EntityHelper.GetProductByLookup(lookupCode, true);
+            UpdateFieldsForProduct(product, useMPQ);
+        }
+
+        private void UpdateFieldsForProduct(Product product, bool useMPQ)
+        {
+            string receive = "";
+
+            // When the product is not found, Accept is disabled and a confirm prompt offers to
+            // create the product.
+            if (product == null)
+            {
+                AcceptButton.Enabled = false;
+                DescriptionText.Text = "Product not found";
+                DescriptionText.CssClass = "CssErrorText";
+
+                QuantityText.Text = "";
+
+                SupplierText.Text = "";
+
+                DisplayNewItemPage();
+
+                return;
+            }
+
+            AcceptButton.Enabled = true;
+
+            DescriptionText.CssClass = "CssText";
+
+            CodeText.Text = (string)product.LookupCode;
+            DescriptionText.Text = (string)product.Name;
+
+            // Defaults to receiving one unit; the master pack quantity replaces it only when a
+            // matching supplier is found and useMPQ is set.
+            receive = "1";
+
+            BusinessId supplierId = CurrentTask.SupplierId;
+            if (BusinessId.NullId(supplierId))
+            {
+                SupplierText.Text = "Not Specified";
+                SupplierText.CssClass = "CssErrorText";
+            }
+            else
+            {
+                product.LoadAssociations();
+                // Finds the link for the task's supplier; the comparison uses the == operator on
+                // BusinessId.
+                var supplier = (ProductSupplier)product.ProductSuppliers.Find(e => ((ProductSupplier)e).SupplierId == supplierId);
+                if (supplier != null)
+                {
+                    SupplierText.Text = (string)supplier.SupplierMember.Name;
+                    SupplierText.CssClass = "CssText";
+
+                    // If the checkbox is selected, use the MPQ
+                    if (useMPQ)
+                    {
+                        receive = supplier.MasterPackQuantity.ToString();
+                    }
+                }
+                else
+                {
+                    SupplierText.Text = "Supplier not found";
+                    SupplierText.CssClass = "CssErrorText";
+                }
+            }
+
+            QuantityText.Text = receive;
+
+            SetFocus(QuantityText);
+        }
+
+        protected void CodeText_TextChanged(object sender, System.EventArgs e)
+        {
+            UpdateFieldsForProductLookup(new BusinessString(CodeText.Text), SupplierMPQCheckBox.Checked);
+        }
+
+        //This function Displays a JavaScript Alert Message.
+        void DisplayAlert(string msg)
+        {
+            string script = "<script language='javascript'> alert('" + msg + "');</script>";
+            // Each call registers under the key "MessageBox", so at most one alert is emitted per
+            // response.
+            ClientScript.RegisterStartupScript(GetType(), "MessageBox", script);
+        }
+
+        private void DisplayNewItemPage()
+        {
+            // The script clicks the element with id NewItemButton, so the button's client id must
+            // stay unchanged.
+            string script =
+                "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');if (ok) document.getElementById('NewItemButton').click()</script>";
+            ClientScript.RegisterStartupScript(GetType(), "ConfirmationBox", script);
+        }
+
+        protected void NewItemButton_Click(object sender, System.EventArgs e)
+        {
+            Response.Redirect("EditProduct.aspx?ReturnUrl=ReceiveItem.aspx");
+        }
+    }
+}
