@@ -6,7 +6,6 @@ using EVT.RetailFramework.BusinessTypes;
 using EVT.RetailFramework.DB;
 using EVT.RetailFramework.Entities;
 using EVT.RetailFramework.Logging;
-using EVT.RetailFramework.Reporting;
 
 namespace HandheldApp
 {

@@ -10,7 +10,6 @@ namespace HandheldApp
 	using System.Globalization;
 
 	using EVT.RetailFramework;
-	using EVT.RetailFramework.Conversion;
 	using EVT.RetailFramework.BusinessTypes;
 	using EVT.RetailFramework.Entities;
 	using EVT.RetailFramework.Logging;
@@ -89,7 +88,7 @@ namespace HandheldApp
 			string[] headers = new String[] { "Id", "Reference", "Description", "OpenedDate" };
 
 			IPhysicalInventoryQuery query =
-				BusinessRegistry.Factory.CreateEntity<PhysicalInventory>().Query;
+				BusinessRegistry.Factory.CreateEntity<EVT.RetailFramework.Entities.PhysicalInventory>().Query;
 			// Only the first 25 open sheets are asked for, so a larger backlog is cut off in the
 			// dropdown.
 			return query.QueryOpenPhysicalInventories(headers, 0, 25);
@@ -117,7 +116,7 @@ namespace HandheldApp
 			String opened = "";
 			bool countEnabled = false;
 			//Get the physical inventory record for the selected ID
-			PhysicalInventory physInv = BusinessRegistry.Factory.Load<PhysicalInventory>(inventorySheetId);
+			EVT.RetailFramework.Entities.PhysicalInventory physInv = BusinessRegistry.Factory.Load<EVT.RetailFramework.Entities.PhysicalInventory>(inventorySheetId);
 			// A sheet that no longer loads blanks the details and disables the count button.
 			if (physInv != null)
 			{

@@ -1,5 +1,4 @@
 using EVT.RetailFramework.Entities;
-using EVT.RetailFramework.Entities.Association;
 using EVT.RetailFramework.BusinessTypes;
 using System.Web.UI.WebControls;
 namespace HandheldApp

@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using EVT.RetailFramework.Entities;
-using EVT.RetailFramework.Entities.Association;
 using EVT.RetailFramework.BusinessTypes;
 using EVT.RetailFramework.Service;
 using System.Globalization;

@@ -1,12 +1,13 @@
 using EVT.RetailFramework.BusinessTypes;
 using EVT.RetailFramework.Entities;
-using EVT.RetailFramework.SecurityService;
 
 namespace HandheldApp
 {
     /// <summary>
     /// Session state for the transfer-in pages: the transfer (stored as a purchase order), its
     /// supplier, and the selected line.
+    /// Holds the order, the supplier and the selected line for a transfer-in session; all start out
+    /// null.
     /// </summary>
     public class TransferInTask : Task
     {
@@ -18,6 +19,9 @@ namespace HandheldApp
         }
 
         private BusinessId purchaseOrderId;
+        /// <summary>
+        /// Id of the Purchase Order receiving onto.
+        /// </summary>
         public BusinessId PurchaseOrderId
         {
             get { return purchaseOrderId; }
@@ -33,6 +37,9 @@ namespace HandheldApp
         /// A null id means the item page adds lines; the details page sets it for edit and receive.
         /// </summary>
         private BusinessId selectedLineId;
+        /// <summary>
+        /// Id of the Purchase Order line receiving onto.
+        /// </summary>
         public BusinessId SelectedLineId
         {
             get { return selectedLineId; }

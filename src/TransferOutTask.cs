@@ -1,6 +1,5 @@
 using EVT.RetailFramework.BusinessTypes;
 using EVT.RetailFramework.Entities;
-using EVT.RetailFramework.SecurityService;
 
 namespace HandheldApp
 {
