@@ -39,7 +39,7 @@ namespace HandheldApp
 
 		protected void idBackButton_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect("Main.htm");
+			Response.Redirect("main.htm");
 		}
 
 		protected void ClearFields()

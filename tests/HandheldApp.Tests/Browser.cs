@@ -50,7 +50,7 @@ public sealed class Page
         Uri = uri;
         Status = status;
         Html = html;
-        foreach (Match input in Regex.Matches(html, @"<input\b[^>]*>"))
+        foreach (Match input in Regex.Matches(html, @"<input\b(?:[^>""]|""[^""]*"")*>"))
         {
             string name = Attribute(input.Value, "name");
             string type = Attribute(input.Value, "type") ?? "text";
@@ -94,7 +94,7 @@ public sealed class Page
     public Page Click(string button)
     {
         Assert(!disabled.Contains(button), button + " is disabled");
-        Assert(Regex.IsMatch(Html, "<input type=\"submit\" name=\"" + button + "\""), button + " is not on the page");
+        Assert(Html.Contains("<input type=\"submit\" name=\"" + button + "\""), button + " is not on the page");
         Dictionary<string, string> posted = new Dictionary<string, string>(fields);
         posted[button] = "x";
         return browser.Post(Uri.PathAndQuery.TrimStart('/'), posted);
@@ -113,6 +113,15 @@ public sealed class Page
         posted["__EVENTTARGET"] = target;
         posted["__EVENTARGUMENT"] = argument;
         return browser.Post(Uri.PathAndQuery.TrimStart('/'), posted);
+    }
+
+    /// <summary>Clicks the select link of a grid's row (0 for the first row of data).</summary>
+    public Page SelectRow(string grid, int row)
+    {
+        List<string> targets = Regex.Matches(Html, @"__doPostBack\(&#39;(" + grid + @"\$[^&]*)&#39;").Cast<Match>()
+            .Select(m => m.Groups[1].Value).Where(t => Html.Contains("<a href=\"javascript:__doPostBack(&#39;" + t + "&#39;,&#39;&#39;)\">Select</a>")).ToList();
+        Assert(row < targets.Count, grid + " has no row " + row);
+        return PostBack(targets[row], "");
     }
 
     /// <summary>The text inside the element with that id.</summary>
