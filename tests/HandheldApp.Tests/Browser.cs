@@ -40,6 +40,7 @@ public sealed class Page
     private readonly Browser browser;
     private readonly Dictionary<string, string> fields = new Dictionary<string, string>();
     private readonly HashSet<string> disabled = new HashSet<string>();
+    private readonly Dictionary<string, string> checkValues = new Dictionary<string, string>();
     public readonly Uri Uri;
     public readonly HttpStatusCode Status;
     public readonly string Html;
@@ -56,6 +57,8 @@ public sealed class Page
             string type = Attribute(input.Value, "type") ?? "text";
             if (name == null)
                 continue;
+            if (type == "checkbox")
+                checkValues[name] = WebUtility.HtmlDecode(Attribute(input.Value, "value") ?? "on");
             if (input.Value.Contains("disabled=\"disabled\""))
                 disabled.Add(name);
             else if (type == "checkbox" ? input.Value.Contains("checked=\"checked\"") : type != "submit")
@@ -88,6 +91,13 @@ public sealed class Page
     {
         if (value == null) fields.Remove(name); else fields[name] = value;
         return this;
+    }
+
+    /// <summary>Ticks or clears a check box, which then posts its value as a browser's would.</summary>
+    public Page Check(string name, bool on)
+    {
+        Assert(checkValues.ContainsKey(name), name + " is no check box");
+        return Set(name, on ? checkValues[name] : null);
     }
 
     /// <summary>Presses a button.</summary>
