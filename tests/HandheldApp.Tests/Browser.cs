@@ -61,7 +61,7 @@ public sealed class Page
                 checkValues[name] = WebUtility.HtmlDecode(Attribute(input.Value, "value") ?? "on");
             if (input.Value.Contains("disabled=\"disabled\""))
                 disabled.Add(name);
-            else if (type == "checkbox" ? input.Value.Contains("checked=\"checked\"") : type != "submit")
+            if (type == "checkbox" ? input.Value.Contains("checked=\"checked\"") : type != "submit")
                 fields[name] = WebUtility.HtmlDecode(Attribute(input.Value, "value") ?? (type == "checkbox" ? "on" : ""));
         }
         foreach (Match select in Regex.Matches(html, @"<select\b[^>]*>(.*?)</select>", RegexOptions.Singleline))
@@ -71,7 +71,7 @@ public sealed class Page
             Match chosen = Regex.Match(select.Groups[1].Value, @"<option selected=""selected"" value=""([^""]*)""");
             if (select.Value.Contains("disabled=\"disabled\""))
                 disabled.Add(name);
-            else if (values.Count > 0)
+            if (values.Count > 0)
                 fields[name] = chosen.Success ? WebUtility.HtmlDecode(chosen.Groups[1].Value) : values[0];
         }
     }
@@ -79,7 +79,7 @@ public sealed class Page
     /// <summary>The page's path, without the query.</summary>
     public string Path { get { return Uri.AbsolutePath.TrimStart('/'); } }
 
-    /// <summary>The value that a field posts, or null when it posts nothing.</summary>
+    /// <summary>The value that a field shows, or null for a check box that is not ticked.</summary>
     public string this[string name]
     {
         get { string value; return fields.TryGetValue(name, out value) ? value : null; }
@@ -105,7 +105,7 @@ public sealed class Page
     {
         Assert(!disabled.Contains(button), button + " is disabled");
         Assert(Html.Contains("<input type=\"submit\" name=\"" + button + "\""), button + " is not on the page");
-        Dictionary<string, string> posted = new Dictionary<string, string>(fields);
+        Dictionary<string, string> posted = Posted();
         posted[button] = "x";
         return browser.Post(Uri.PathAndQuery.TrimStart('/'), posted);
     }
@@ -119,10 +119,16 @@ public sealed class Page
 
     public Page PostBack(string target, string argument)
     {
-        Dictionary<string, string> posted = new Dictionary<string, string>(fields);
+        Dictionary<string, string> posted = Posted();
         posted["__EVENTTARGET"] = target;
         posted["__EVENTARGUMENT"] = argument;
         return browser.Post(Uri.PathAndQuery.TrimStart('/'), posted);
+    }
+
+    /// <summary>A browser posts no disabled field.</summary>
+    private Dictionary<string, string> Posted()
+    {
+        return fields.Where(f => !disabled.Contains(f.Key)).ToDictionary(f => f.Key, f => f.Value);
     }
 
     /// <summary>Clicks the select link of a grid's row (0 for the first row of data).</summary>

@@ -54,6 +54,7 @@ public class EditProductTests
             Browser browser = site.Browser();
             Assert.Equal("Claw Hammer", browser.Open("EditProduct.aspx?ProductId=7")["idItemText"]);
 
+            browser.Open("SelectPO.aspx");
             Page page = browser.Open("EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=4001&SupplierId=1");
             Assert.Equal("4001", page["idCodeText"]);
             Assert.Equal("1", page["idSupplierList"]);
@@ -62,6 +63,7 @@ public class EditProductTests
             page = page.Set("idItemText", "Granola").Set("idQuantityText", "5").Click("idSaveButton");
             Assert.Equal("OrderItem.aspx", page.Path);
             Assert.Equal("?ProductId=" + site.Row("Product", "LookupCode", "4001")["Id"], page.Uri.Query);
+            Assert.Equal("Granola", page["DescriptionText"]);
 
             page = browser.Open("EditProduct.aspx?ReturnUrl=PhysicalInventory.aspx").Click("idBackButton");
             Assert.Equal("PhysicalInventory.aspx", page.Path);

@@ -13,7 +13,7 @@ public class ItemLookupTests
     {
         using (Site site = new Site())
         {
-            Page page = site.Browser().Open("ItemLookup.aspx?ReturnUrl=ReceiveItem.aspx");
+            Page page = site.Browser().Open("ItemLookup.aspx?ReturnUrl=EditProduct.aspx");
             Assert.Equal(new[] { "1001", "1002", "1003", "1004", "1005" }, Codes(page));
             Assert.True(page.Disabled("PageBackButton"));
             page = page.Click("PageNextButton");
@@ -27,9 +27,9 @@ public class ItemLookupTests
             Assert.Equal(new[] { "<All Categories>", "Hand Tools" }, page.SelectOptions("CategoryDropDown").Select(o => o.Value));
 
             Page chosen = page.SelectRow("ProductGrid", 1);
-            Assert.Equal("ReceiveItem.aspx", chosen.Path);
-            Assert.Equal("?ProductId=8", chosen.Uri.Query);
-            Assert.Equal("ReceiveItem.aspx", page.Click("BackButton").Path);
+            Assert.Equal("/EditProduct.aspx?ProductId=8", chosen.Uri.PathAndQuery);
+            Assert.Equal("Tape Measure", chosen["idItemText"]);
+            Assert.Equal("/EditProduct.aspx", page.Click("BackButton").Uri.PathAndQuery);
         }
     }
 

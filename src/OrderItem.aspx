@@ -1,0 +1,23 @@
+<%@ Page Language="C#" Inherits="HandheldApp.OrderItem" %>
+<html>
+<head><title>Order Item</title></head>
+<body>
+<form id="Form1" runat="server">
+<asp:HiddenField id="supplierIdField" runat="server" />
+<h3 id="TaskLabel" runat="server">Order Item</h3>
+<table>
+<tr><td>Code</td><td><asp:TextBox id="CodeText" runat="server" AutoPostBack="true" OnTextChanged="CodeText_TextChanged" /></td></tr>
+<tr><td>Item</td><td><asp:TextBox id="DescriptionText" runat="server" ReadOnly="true" /></td></tr>
+<tr><td>Supplier</td><td><asp:TextBox id="SupplierText" runat="server" ReadOnly="true" /></td></tr>
+<tr><td>Ordered</td><td><asp:TextBox id="OrderedText" runat="server" /></td></tr>
+<tr><td>Received</td><td><asp:TextBox id="ReceivedText" runat="server" /></td></tr>
+<tr><td>Cost</td><td><asp:TextBox id="CostText" runat="server" /></td></tr>
+<tr><td>Tax rate</td><td><asp:TextBox id="TaxRateText" runat="server" /></td></tr>
+<tr><td colspan="2"><asp:CheckBox id="SupplierMPQCheckBox" runat="server" Text="Order by master pack" /></td></tr>
+</table>
+<asp:Button id="BackButton" runat="server" Text="Back" OnClick="BackButton_Click" />
+<asp:Button id="AcceptButton" runat="server" Text="Accept" Enabled="false" OnClick="AcceptButton_Click" />
+<asp:Button id="NewItemButton" runat="server" Text="New Item" style="display:none" OnClick="NewItemButton_Click" />
+</form>
+</body>
+</html>
