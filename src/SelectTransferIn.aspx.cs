@@ -100,6 +100,8 @@ namespace HandheldApp
 				{
 					title = purchaseOrder.POTitle;
 					date = ((DateTime) purchaseOrder.Created).ToShortDateString();
+					// The item pages read the transfer's supplier from the task.
+					CurrentTask.SupplierId = purchaseOrder.SupplierId;
 					// A supplier takes precedence over another store; if neither is set, the first
 					// line of the To text is shown.
 					if (!BusinessType.IsNull(purchaseOrder.SupplierId))

@@ -125,6 +125,8 @@ namespace HandheldApp
 				{
 					title = po.POTitle;
 					date = po.Created.ToShortDateString(); 
+					// The item pages read the transfer's supplier from the task.
+					CurrentTask.SupplierId = po.SupplierId;
 					// Supplier is checked before OtherStoreId, so an order that has both is shown
 					// as a supplier order.
 					if (!BusinessType.IsNull(po.SupplierId))
