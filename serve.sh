@@ -51,7 +51,6 @@ stop() {
 trap 'stop; exit 0' INT TERM
 trap stop EXIT
 
-export MONO_IOMAP=all
 fastcgi-mono-server4 /applications=/:"$SITE" /socket=unix /filename="$run/mono.sock" /printlog=false &
 pids="$!"
 nginx -p "$run" -c "$run/nginx.conf" -g 'daemon off;' &

@@ -39,8 +39,6 @@ namespace EVT.RetailFramework.BusinessTypes
         public override bool Equals(object obj) { return obj is BusinessId && this == (BusinessId)obj; }
 
         public override int GetHashCode() { return Value; }
-
-        public override string ToString() { return Value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
     }
 
     public class BusinessString : BusinessType

@@ -46,8 +46,6 @@ public sealed class Site : IDisposable
         start.EnvironmentVariables["SITE"] = folder;
         start.EnvironmentVariables["BUILD"] = "0";
         host = Process.Start(start);
-        host.OutputDataReceived += (s, e) => { };
-        host.ErrorDataReceived += (s, e) => { };
         host.BeginOutputReadLine();
         host.BeginErrorReadLine();
         WaitUntilServing();
