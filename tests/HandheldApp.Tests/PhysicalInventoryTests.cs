@@ -14,11 +14,6 @@ public class PhysicalInventoryTests
         return page.Set("idInitialsText", "JD").Click("idCountButton");
     }
 
-    private static Dictionary<string, string> Entry(Site site, string productId)
-    {
-        return site.Row("PhysicalInventoryEntry", "ProductId", productId);
-    }
-
     [Fact]
     public void TheSheetChoiceShowsTheOpenSheetsAndAsksForInitials()
     {
@@ -75,7 +70,7 @@ public class PhysicalInventoryTests
             Assert.Equal("1001", page["idCodeText"]);
             page.Set("idQuantityText", "2").Click("idSaveButton");
 
-            var entry = Entry(site, "1");
+            var entry = site.Row("PhysicalInventoryEntry", "ProductId", "1");
             Assert.Equal(new[] { "3", "JD" }, new[] { entry["QuantityCounted"], entry["Initials"] });
             Assert.Equal(3, site.Rows("PhysicalInventoryEntry").Count);
         }
@@ -91,7 +86,7 @@ public class PhysicalInventoryTests
             Assert.Equal(3, site.Rows("PhysicalInventoryEntry").Count);
 
             StartCounting(site, true).Change("idCodeText", "2001").Click("idSaveButton");
-            var entry = Entry(site, "7");
+            var entry = site.Row("PhysicalInventoryEntry", "ProductId", "7");
             Assert.Equal(new[] { "1", "1", "14.99", "7.50", "0", "JD" },
                 new[] { "PhysicalInventoryId", "QuantityCounted", "Price", "Cost", "LocationId", "Initials" }.Select(c => entry[c]));
         }
@@ -104,7 +99,7 @@ public class PhysicalInventoryTests
         {
             Page page = StartCounting(site, true).Change("idCodeText", "1002").Set("idQuantityText", "two").Click("idSaveButton");
             Assert.Contains("Quantity is invalid", page.Alerts);
-            Assert.Equal("0", Entry(site, "2")["QuantityCounted"]);
+            Assert.Equal("0", site.Row("PhysicalInventoryEntry", "ProductId", "2")["QuantityCounted"]);
             page = page.Click("idClearButton");
             Assert.Equal(new[] { "", "", "" }, new[] { page["idCodeText"], page["idDescriptionText"], page["idQuantityText"] });
 

@@ -10,11 +10,6 @@ public class PurchaseOrderTests
         return site.Browser().Open("SelectPO.aspx").Click("ContentsButton");
     }
 
-    private static Dictionary<string, string> Line(Site site, string itemId)
-    {
-        return site.Rows("PurchaseOrderLine").Single(r => r["PurchaseOrderId"] == "1" && r["ItemId"] == itemId);
-    }
-
     [Fact]
     public void SelectOrderListsOpenPurchaseOrdersWithTheirDetails()
     {
@@ -57,7 +52,7 @@ public class PurchaseOrderTests
             Assert.True(edit.Disabled("CodeText"));
             edit = edit.Set("OrderedText", "50").Click("AcceptButton");
             Assert.Equal("PODetails.aspx", edit.Path);
-            Assert.Equal("50", Line(site, "3")["Ordered"]);
+            Assert.Equal("50", site.Row("PurchaseOrderLine", "PurchaseOrderId", "1", "ItemId", "3")["Ordered"]);
             Assert.Equal(new[] { "1003", "50" }, edit.Grid("PurchaseOrderGrid").First().Where((c, i) => i == 2 || i == 4));
 
             Page receive = page.Click("ReceiveButton");
@@ -83,14 +78,14 @@ public class PurchaseOrderTests
             Assert.Equal("10", page["OrderedText"]);
             page = page.Click("AcceptButton");
             Assert.Equal(new[] { "", "", "" }, new[] { page["CodeText"], page["DescriptionText"], page["CostText"] });
-            var line = Line(site, "2");
+            var line = site.Row("PurchaseOrderLine", "PurchaseOrderId", "1", "ItemId", "2");
             Assert.Equal(new[] { "10", "0", "0.85", "5.5", "AF-1002", "Pretzels" },
                 new[] { "Ordered", "Received", "Price", "TaxRate", "OrderNumber", "ItemDescription" }.Select(c => line[c]));
 
             page = page.Change("CodeText", "CHIPS");
             Assert.Equal(new[] { "1001", "24", "$1.10", "8.25 %" }, new[] { page["CodeText"], page["OrderedText"], page["CostText"], page["TaxRateText"] });
             page.Set("OrderedText", "30").Click("AcceptButton");
-            Assert.Equal("30", Line(site, "1")["Ordered"]);
+            Assert.Equal("30", site.Row("PurchaseOrderLine", "PurchaseOrderId", "1", "ItemId", "1")["Ordered"]);
             Assert.Equal(3, site.Rows("PurchaseOrderLine").Count(r => r["PurchaseOrderId"] == "1"));
 
             page = page.Change("CodeText", "1006");
@@ -114,7 +109,7 @@ public class PurchaseOrderTests
             Assert.Equal(2, site.Rows("PurchaseOrderLine").Count(r => r["PurchaseOrderId"] == "1"));
 
             page.Set("ReceivedText", "0").Set("OrderedText", "5").Set("CostText", "$1,234.50").Set("TaxRateText", "8.25 %").Click("AcceptButton");
-            Assert.Equal(new[] { "1234.50", "8.25" }, new[] { Line(site, "2")["Price"], Line(site, "2")["TaxRate"] });
+            Assert.Equal(new[] { "1234.50", "8.25" }, new[] { site.Row("PurchaseOrderLine", "PurchaseOrderId", "1", "ItemId", "2")["Price"], site.Row("PurchaseOrderLine", "PurchaseOrderId", "1", "ItemId", "2")["TaxRate"] });
         }
     }
 
@@ -131,13 +126,13 @@ public class PurchaseOrderTests
             page = page.Check("SupplierMPQCheckBox", true).Change("CodeText", "1001");
             Assert.Equal("12", page["QuantityText"]);
             page = page.Click("AcceptButton");
-            Assert.Equal("13", Line(site, "1")["Received"]);
+            Assert.Equal("13", site.Row("PurchaseOrderLine", "PurchaseOrderId", "1", "ItemId", "1")["Received"]);
 
             page = page.Change("CodeText", "1006");
             Assert.Equal(new[] { "Supplier not found", "1" }, new[] { page["SupplierText"], page["QuantityText"] });
             Assert.Contains("Quantity is invalid.", page.Set("QuantityText", "some").Click("AcceptButton").Alerts);
             page.Set("QuantityText", "3").Click("AcceptButton");
-            var line = Line(site, "6");
+            var line = site.Row("PurchaseOrderLine", "PurchaseOrderId", "1", "ItemId", "6");
             Assert.Equal(new[] { "3", "3", "2.50", "Trail Mix" }, new[] { "Received", "Ordered", "Price", "ItemDescription" }.Select(c => line[c]));
             Assert.Equal("SelectPO.aspx", page.Click("BackButton").Path);
         }

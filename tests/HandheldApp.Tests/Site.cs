@@ -60,9 +60,11 @@ public sealed class Site : IDisposable
             .Select(row => row.Elements().ToDictionary(c => c.Name.LocalName, c => c.Value)).ToList();
     }
 
-    public Dictionary<string, string> Row(string table, string column, string value)
+    /// <summary>The one row of the table that holds each value in its column: column, value, column, value...</summary>
+    public Dictionary<string, string> Row(string table, params string[] columnsAndValues)
     {
-        return Rows(table).Single(r => r.ContainsKey(column) && r[column] == value);
+        return Rows(table).Single(r => Enumerable.Range(0, columnsAndValues.Length / 2)
+            .All(i => r.ContainsKey(columnsAndValues[2 * i]) && r[columnsAndValues[2 * i]] == columnsAndValues[2 * i + 1]));
     }
 
     public Browser Browser()

@@ -12,11 +12,6 @@ public class TransferTests
             "<Created>2026-12-04T08:00:00</Created><POStatus>Open</POStatus><POType>4</POType><SupplierId>1</SupplierId></PurchaseOrder>"));
     }
 
-    private static Dictionary<string, string> Line(Site site, string orderId, string itemId)
-    {
-        return site.Rows("PurchaseOrderLine").Single(r => r["PurchaseOrderId"] == orderId && r["ItemId"] == itemId);
-    }
-
     private static string[] Fields(Page page, params string[] names)
     {
         return names.Select(name => page[name]).ToArray();
@@ -59,7 +54,7 @@ public class TransferTests
             Assert.True(edit.Disabled("CodeText"));
             Assert.Equal(new[] { "1002", "$0.90", "25", "0", "10" }, Fields(edit, "CodeText", "CostText", "OnHandText", "CommittedText", "OrderedText"));
             Assert.Equal("TransferInDetails.aspx", edit.Set("OrderedText", "12").Click("AcceptButton").Path);
-            Assert.Equal("12", Line(site, "2", "2")["Ordered"]);
+            Assert.Equal("12", site.Row("PurchaseOrderLine", "PurchaseOrderId", "2", "ItemId", "2")["Ordered"]);
             Page receive = page.Click("ReceiveButton");
             Assert.Equal("/ReceiveTransferItem.aspx?ReturnUrl=TransferInDetails.aspx", receive.Uri.PathAndQuery);
             Assert.Equal("1002", receive["CodeText"]);
@@ -83,7 +78,7 @@ public class TransferTests
                 Fields(page, "DescriptionText", "SupplierText", "CostText", "OnHandText", "CommittedText", "OrderedText"));
             page = page.Set("OrderedText", "6").Click("AcceptButton");
             Assert.Equal("", page["CodeText"]);
-            Assert.Equal(new[] { "6", "1.75", "Orange Juice" }, new[] { "Ordered", "Price", "ItemDescription" }.Select(c => Line(site, "2", "4")[c]));
+            Assert.Equal(new[] { "6", "1.75", "Orange Juice" }, new[] { "Ordered", "Price", "ItemDescription" }.Select(c => site.Row("PurchaseOrderLine", "PurchaseOrderId", "2", "ItemId", "4")[c]));
             page = page.Change("CodeText", "1002");
             Assert.Equal(new[] { "10", "$0.90" }, Fields(page, "OrderedText", "CostText"));
 
@@ -93,7 +88,7 @@ public class TransferTests
             Assert.Contains("Quantity ordered is invalid.", page.Set("OrderedText", "many").Click("AcceptButton").Alerts);
             Assert.DoesNotContain(site.Rows("PurchaseOrderLine"), r => r["PurchaseOrderId"] == "3" && r["ItemId"] == "1");
             page.Set("OrderedText", "2").Set("CostText", "$1,200.00").Click("AcceptButton");
-            Assert.Equal(new[] { "2", "1200.00" }, new[] { "Ordered", "Price" }.Select(c => Line(site, "3", "1")[c]));
+            Assert.Equal(new[] { "2", "1200.00" }, new[] { "Ordered", "Price" }.Select(c => site.Row("PurchaseOrderLine", "PurchaseOrderId", "3", "ItemId", "1")[c]));
         }
     }
 
@@ -124,14 +119,14 @@ public class TransferTests
             Page page = site.Browser().Open("SelectTransferIn.aspx").Click("NextButton").Change("CodeText", "1002");
             Assert.Equal(new[] { "Pretzels", "Not Specified", "1" }, Fields(page, "DescriptionText", "SupplierText", "QuantityText"));
             page = page.Click("AcceptButton").Change("CodeText", "1002").Set("QuantityText", "4").Click("AcceptButton");
-            Assert.Equal(new[] { "5", "10" }, new[] { "Received", "Ordered" }.Select(c => Line(site, "2", "2")[c]));
+            Assert.Equal(new[] { "5", "10" }, new[] { "Received", "Ordered" }.Select(c => site.Row("PurchaseOrderLine", "PurchaseOrderId", "2", "ItemId", "2")[c]));
             Assert.Equal("SelectTransferIn.aspx", page.Click("BackButton").Path);
 
             page = site.Browser().Open("SelectTransferOut.aspx").Click("NextButton").Change("CodeText", "1006");
             Assert.Contains("Quantity is invalid.", page.Set("QuantityText", "lots").Click("AcceptButton").Alerts);
             Assert.DoesNotContain(site.Rows("PurchaseOrderLine"), r => r["ItemId"] == "6");
             page = page.Set("QuantityText", "3").Click("AcceptButton");
-            Assert.Equal(new[] { "3", "3", "2.50" }, new[] { "Received", "Ordered", "Price" }.Select(c => Line(site, "3", "6")[c]));
+            Assert.Equal(new[] { "3", "3", "2.50" }, new[] { "Received", "Ordered", "Price" }.Select(c => site.Row("PurchaseOrderLine", "PurchaseOrderId", "3", "ItemId", "6")[c]));
 
             page = page.Change("CodeText", "nothing");
             Assert.Contains("Product not found.  Press OK to create a new product.", page.Alerts);
