@@ -177,15 +177,19 @@ namespace EVT.RetailFramework.DB
             return Comparer.Default.Compare(a, b);
         }
 
+        /// <summary>Reads the rows under the store's lock, so no save or undone scope changes them meanwhile.</summary>
         internal ArrayList Entities(IEnumerable<DataRow> rows)
         {
             ArrayList entities = new ArrayList();
-            foreach (DataRow row in rows)
+            lock (DataStore.Lock)
             {
-                Entity entity = (Entity)Activator.CreateInstance(entityType);
-                foreach (Column column in columns)
-                    column.Set(entity, row[column.Name]);
-                entities.Add(entity);
+                foreach (DataRow row in rows)
+                {
+                    Entity entity = (Entity)Activator.CreateInstance(entityType);
+                    foreach (Column column in columns)
+                        column.Set(entity, row[column.Name]);
+                    entities.Add(entity);
+                }
             }
             return entities;
         }
@@ -200,8 +204,11 @@ namespace EVT.RetailFramework.DB
                     throw new ArgumentException(entityType.Name + " has no column " + name);
                 table.Columns.Add(name, source.Columns[name].DataType);
             }
-            foreach (DataRow row in rows)
-                table.Rows.Add(columnNames.Select(name => row[name]).ToArray());
+            lock (DataStore.Lock)
+            {
+                foreach (DataRow row in rows)
+                    table.Rows.Add(columnNames.Select(name => row[name]).ToArray());
+            }
             DataSet data = new DataSet();
             data.Tables.Add(table);
             return data;
