@@ -171,10 +171,9 @@ namespace HandheldApp
         product.SupplierId = new BusinessId(Convert.ToInt32(idSupplierList.SelectedValue));
         product.DepartmentId = new BusinessId(Convert.ToInt32(idDepartmentList.SelectedValue));
         product.DeptCategoryId = new BusinessId(Convert.ToInt32(idCategoryList.SelectedValue));
-        // A fresh Price object keeps only Base; the other price levels are not copied onto it.
-        product.Price =  new Price();
+        // Only the base price is edited here; the product's other price levels are kept.
         // Convert.ToDecimal/ToInt32 use the server's current culture and throw on empty or
-        // malformed input, for example an empty quantity box left by ClearFields.
+        // malformed input.
         product.Price.Base = new BusinessMoney(Convert.ToDecimal(idPriceText.Text));
         product.Cost  = new BusinessMoney(Convert.ToDecimal(idCostText.Text));
         product.Quantity = Convert.ToInt32(idQuantityText.Text);
@@ -280,17 +279,16 @@ namespace HandheldApp
       idCategoryList.SelectedIndex = 0;
       idPriceText.Text = "0.00";
       idCostText.Text = "0.00";
-      idQuantityText.Text = "";
+      idQuantityText.Text = "0";
     }
 
     protected void idBackButton_Click(object sender, System.EventArgs e)
     {
-      // The task is cleared before the redirect, because Response.Redirect ends the request and
-      // nothing after it would run.
-      ClearTask();
-
       if (!string.IsNullOrEmpty(returnUrl))
       {
+        // The task is cleared before the redirect, because Response.Redirect ends the request and
+        // nothing after it would run.
+        ClearTask();
         Response.Redirect(returnUrl);
       }
 

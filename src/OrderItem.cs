@@ -344,7 +344,7 @@ namespace HandheldApp
 		private void DisplayNewItemPage()
 		{ 
 			string javaScript = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');" +
-				"if (ok) window.navigate('EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=' + document.Form1.CodeText.value + '&SupplierId=' + document.Form1.supplierIdField.value);</script>";
+				"if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value + '&SupplierId=' + document.forms.Form1.supplierIdField.value);</script>";
 
 			ClientScript.RegisterStartupScript(this.GetType(),"ConfirmationBox", javaScript);
 		}

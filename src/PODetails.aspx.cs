@@ -109,10 +109,12 @@ namespace HandheldApp
 			if (PurchaseOrderGrid.Items.Count > 0)
 			{
 				ReceiveButton.Enabled = true;
+				EditButton.Enabled = true;
 			}
 			else
 			{
 				ReceiveButton.Enabled = false;
+				EditButton.Enabled = false;
 			}
 
 			// Take care of the page back and next buttons.  They are initially disabled
@@ -151,8 +153,7 @@ namespace HandheldApp
 		/// <param name="e"></param>
 		protected void ReceiveButton_Click(object sender, System.EventArgs e)
 		{
-			// SelectedItem is null if the grid is empty; Receive is disabled then, but Edit is
-			// not.
+			// SelectedItem is null if the grid is empty; Receive and Edit are disabled then.
 			CurrentTask.SelectedLineId = new BusinessId(int.Parse(
 				PurchaseOrderGrid.SelectedItem.Cells[1].Text,System.Globalization.CultureInfo.InvariantCulture));
 			Response.Redirect("ReceiveItem.aspx?ReturnUrl=PODetails.aspx");

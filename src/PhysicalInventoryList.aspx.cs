@@ -66,6 +66,7 @@ namespace HandheldApp
 					}
 					if (!BusinessId.NullId(CurrentTask.InventorySheetId))
 					{
+						idReferenceDropDown.SelectedIndex = idReferenceDropDown.Items.IndexOf(idReferenceDropDown.Items.FindByValue(((int)CurrentTask.InventorySheetId).ToString(CultureInfo.InvariantCulture)));
 						UpdatePageByPhysicalInventoryId(CurrentTask.InventorySheetId);
 					}
 					if (CurrentTask.Initials != null)

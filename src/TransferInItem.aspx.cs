@@ -303,7 +303,7 @@ namespace HandheldApp
             // The lookup code and supplier id are read from the form on the client and added to
             // the query string unencoded.
             String eval = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');" +
-                                "if (ok) window.navigate('EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=' + document.Form1.CodeText.value + '&SupplierId=' + document.Form1.supplierIdField.value);" +
+                                "if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value + '&SupplierId=' + document.forms.Form1.supplierIdField.value);" +
                             "</script>";
             ClientScript.RegisterStartupScript(this.GetType(), "ConfirmationBox", eval);
         }

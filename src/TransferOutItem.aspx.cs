@@ -227,7 +227,7 @@ namespace HandheldApp
                 string supplier = "";
 
                 ProductSupplier ps = GetProductSupplierFromProduct(product);
-                if (ps == null)
+                if (ps == null && !BusinessId.NullId(CurrentTask.SupplierId))
                 {
                     // The user can still go on; the confirm script only clears the fields on the
                     // client if they cancel.
@@ -235,7 +235,7 @@ namespace HandheldApp
                         String.Format("Warning: Product {0} - {1} not available from the supplier for this Transfer.",
                         product.LookupCode, product.Name));
                 }
-                else
+                else if (ps != null)
                 {
                     supplier = ps.SupplierMember.Name;
                     // The supplier's cost takes precedence over the product's own cost.
@@ -299,7 +299,7 @@ namespace HandheldApp
             // The lookup code and supplier id are read from the form on the client and added to
             // the query string unencoded.
             String eval = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');" +
-                                "if (ok) window.navigate('EditProduct.aspx?ReturnUrl=TransferOutItem.aspx&LookupCode=' + document.Form1.CodeText.value + '&SupplierId=' + document.Form1.supplierIdField.value);" +
+                                "if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferOutItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value + '&SupplierId=' + document.forms.Form1.supplierIdField.value);" +
                             "</script>";
             ClientScript.RegisterStartupScript(this.GetType(), "ConfirmationBox", eval);
         }

@@ -18,7 +18,7 @@ namespace EVT.RetailFramework.Entities
         public BusinessId SupplierId { get; set; }
         public BusinessId DepartmentId { get; set; }
         public BusinessId DeptCategoryId { get; set; }
-        public Price Price { get; set; }
+        public Price Price { get; set; } = new Price();
         public BusinessMoney Cost { get; set; }
         public int Quantity { get; set; }
         public int QuantityCommitted { get; set; }

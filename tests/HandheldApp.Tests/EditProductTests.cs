@@ -43,6 +43,7 @@ public class EditProductTests
             Assert.Equal("1", product["Id"]);
             Assert.Equal("Salted Chips", product["Name"]);
             Assert.Equal("41", product["Quantity"]);
+            Assert.Equal(new[] { "2.29", "2.19", "1.99", "2.99" }, new[] { "Level1", "Level2", "Level3", "MSRP" }.Select(c => product[c]));
         }
     }
 
@@ -60,14 +61,14 @@ public class EditProductTests
             Assert.Equal("1", page["idSupplierList"]);
             Assert.False(page.Has("LookupButton"));
             Assert.Contains("value=\"Cancel\"", page.Html);
-            page = page.Set("idItemText", "Granola").Set("idQuantityText", "5").Click("idSaveButton");
+            page = page.Set("idItemText", "Granola").Click("idSaveButton");
             Assert.Equal("OrderItem.aspx", page.Path);
             Assert.Equal("?ProductId=" + site.Row("Product", "LookupCode", "4001")["Id"], page.Uri.Query);
             Assert.Equal("Granola", page["DescriptionText"]);
 
             page = browser.Open("EditProduct.aspx?ReturnUrl=PhysicalInventory.aspx").Click("idBackButton");
             Assert.Equal("PhysicalInventory.aspx", page.Path);
-            Assert.Equal("main.htm", browser.Open("EditProduct.aspx").Click("idBackButton").Path);
+            Assert.Equal("inventory.htm", browser.Open("EditProduct.aspx").Click("idBackButton").Path);
         }
     }
 

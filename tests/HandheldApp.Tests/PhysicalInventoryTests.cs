@@ -39,6 +39,7 @@ public class PhysicalInventoryTests
             page = page.Click("idBackButton");
             Assert.Null(page["idAddToWorkSheetCheck"]);
             Assert.Equal("JD", page["idInitialsText"]);
+            Assert.Equal("1", page["idReferenceDropDown"]);
             Assert.Equal("PhysicalInventorySheet.aspx", page.Click("idDisplayWorksheetButton").Path);
             Assert.Equal("inventory.htm", site.Browser().Open("PhysicalInventoryList.aspx").Click("idCancelButton").Path);
         }

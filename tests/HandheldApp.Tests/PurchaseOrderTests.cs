@@ -21,6 +21,7 @@ public class PurchaseOrderTests
             Assert.Equal(new[] { "PO-1000", "PO-1001" }, page.SelectOptions("PONumberDropDown").Select(o => o.Value));
             Assert.Equal(new[] { "Weekly order", "12/5/2026", "Open", "" },
                 new[] { page.Text("TitleText"), page.Text("DateText"), page.Text("StatusText"), page.Text("SupplierText") });
+            Assert.True(page.Click("ContentsButton").Disabled("EditButton"));
             page = page.Change("PONumberDropDown", "1");
             Assert.Equal(new[] { "Snack restock", "12/1/2026", "Acme Foods" },
                 new[] { page.Text("TitleText"), page.Text("DateText"), page.Text("SupplierText") });
@@ -91,6 +92,7 @@ public class PurchaseOrderTests
             page = page.Change("CodeText", "1006");
             Assert.Equal(new[] { "", "$2.50", "0.00 %" }, new[] { page["SupplierText"], page["CostText"], page["TaxRateText"] });
             Assert.Contains("Warning: Product 1006 - Trail Mix not available from the supplier for this PO.", page.Alerts);
+            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value", page.Change("CodeText", "7777").Html);
         }
     }
 

@@ -81,14 +81,17 @@ public class TransferTests
             Assert.Equal(new[] { "6", "1.75", "Orange Juice" }, new[] { "Ordered", "Price", "ItemDescription" }.Select(c => site.Row("PurchaseOrderLine", "PurchaseOrderId", "2", "ItemId", "4")[c]));
             page = page.Change("CodeText", "1002");
             Assert.Equal(new[] { "10", "$0.90" }, Fields(page, "OrderedText", "CostText"));
+            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value", page.Change("CodeText", "7777").Html);
 
             page = site.Browser().Open("SelectTransferOut.aspx").Click("ContentButton").Click("ScanButton").Change("CodeText", "1001");
             Assert.Equal(new[] { "Potato Chips", "$1.20", "40", "5", "1" }, Fields(page, "DescriptionText", "CostText", "OnHandText", "CommittedText", "OrderedText"));
+            Assert.Empty(page.Alerts);
             Assert.Contains("Cost is invalid.", page.Set("CostText", "free").Click("AcceptButton").Alerts);
             Assert.Contains("Quantity ordered is invalid.", page.Set("OrderedText", "many").Click("AcceptButton").Alerts);
             Assert.DoesNotContain(site.Rows("PurchaseOrderLine"), r => r["PurchaseOrderId"] == "3" && r["ItemId"] == "1");
             page.Set("OrderedText", "2").Set("CostText", "$1,200.00").Click("AcceptButton");
             Assert.Equal(new[] { "2", "1200.00" }, new[] { "Ordered", "Price" }.Select(c => site.Row("PurchaseOrderLine", "PurchaseOrderId", "3", "ItemId", "1")[c]));
+            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferOutItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value", page.Change("CodeText", "7777").Html);
         }
     }
 
