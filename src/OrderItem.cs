@@ -325,13 +325,13 @@ namespace HandheldApp
 			// the browser, so the product is not added by mistake.
 			string javaScript = 
 				"<script language='javascript'> if (!confirm('" + EscapeForScript(msg) + "'))" +
-				"{document.Form1.DescriptionText.value=\"\";" +
-				"document.Form1.SupplierText.value=\"\";" +
-				"document.Form1.OrderedText.value=\"\";" +
-				"document.Form1.ReceivedText.value=\"\";" +
-				"document.Form1.CostText.value=\"\";" +
-				"document.Form1.TaxRateText.value=\"\";" +
-				"document.Form1.AcceptButton.disabled=true;}</script>";
+				"{document.forms.Form1.DescriptionText.value=\"\";" +
+				"document.forms.Form1.SupplierText.value=\"\";" +
+				"document.forms.Form1.OrderedText.value=\"\";" +
+				"document.forms.Form1.ReceivedText.value=\"\";" +
+				"document.forms.Form1.CostText.value=\"\";" +
+				"document.forms.Form1.TaxRateText.value=\"\";" +
+				"document.forms.Form1.AcceptButton.disabled=true;}</script>";
 
 			ClientScript.RegisterStartupScript(this.GetType(),"ConfirmMessage", javaScript);
 		}

@@ -280,11 +280,11 @@ namespace HandheldApp
             // the line cannot be saved as shown.
             String eval = "<script language='javascript'> if (!confirm('" + safeMsg + "'))" +
                                 "{" +
-                                "document.Form1.DescriptionText.value=\"\";" +
-                                "document.Form1.SupplierText.value=\"\";" +
-                                "document.Form1.OrderedText.value=\"\";" +
-                                "document.Form1.CostText.value=\"\";" +
-                                "document.Form1.AcceptButton.disabled=true;" +
+                                "document.forms.Form1.DescriptionText.value=\"\";" +
+                                "document.forms.Form1.SupplierText.value=\"\";" +
+                                "document.forms.Form1.OrderedText.value=\"\";" +
+                                "document.forms.Form1.CostText.value=\"\";" +
+                                "document.forms.Form1.AcceptButton.disabled=true;" +
                         "}</script>";
             ClientScript.RegisterStartupScript(this.GetType(), "ConfirmMessage", eval);
         }

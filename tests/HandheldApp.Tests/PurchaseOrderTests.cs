@@ -92,6 +92,7 @@ public class PurchaseOrderTests
             page = page.Change("CodeText", "1006");
             Assert.Equal(new[] { "", "$2.50", "0.00 %" }, new[] { page["SupplierText"], page["CostText"], page["TaxRateText"] });
             Assert.Contains("Warning: Product 1006 - Trail Mix not available from the supplier for this PO.", page.Alerts);
+            Assert.DoesNotContain("document.Form1.", page.Html);
             Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value", page.Change("CodeText", "7777").Html);
         }
     }

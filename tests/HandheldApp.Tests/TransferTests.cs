@@ -98,7 +98,7 @@ public class TransferTests
     [Fact]
     public void TheTransfersSupplierReachesTheItemPages()
     {
-        using (Site site = new Site(AddSupplierTransfer))
+        using (Site site = new Site(store => { AddSupplierTransfer(store); store.Root.Elements("PurchaseOrder").Single(p => (string)p.Element("PONumber") == "TO-3001").Add(new XElement("SupplierId", 1)); }))
         {
             Browser browser = site.Browser();
             Page page = browser.Open("SelectTransferIn.aspx").Click("ContentsButton").Click("ScanButton");
@@ -107,6 +107,10 @@ public class TransferTests
             Assert.Equal(new[] { "Acme Foods", "$0.85" }, Fields(page, "SupplierText", "CostText"));
             page = page.Change("CodeText", "2001");
             Assert.Contains("Warning: Product 2001 - Claw Hammer not available from the supplier for this Transfer.", page.Alerts);
+            Assert.DoesNotContain("document.Form1.", page.Html);
+            page = browser.Open("SelectTransferOut.aspx").Click("ContentButton").Click("ScanButton").Change("CodeText", "2001");
+            Assert.Contains("Warning: Product 2001 - Claw Hammer not available from the supplier for this Transfer.", page.Alerts);
+            Assert.DoesNotContain("document.Form1.", page.Html);
 
             page = browser.Open("SelectTransferIn.aspx").Click("NextButton").Change("CodeText", "CHIPS");
             Assert.Equal(new[] { "1001", "Acme Foods", "1" }, Fields(page, "CodeText", "SupplierText", "QuantityText"));
