@@ -151,9 +151,13 @@ namespace HandheldApp
 
 		protected void AcceptButton_Click(object sender, System.EventArgs e)
 		{
-			// A lookup code that matches no product leaves product null, and product.Id below then
-			// throws, since nothing checks for it.
+			// A lookup code that matches no product is reported as on a scan, and nothing is saved.
 			Product product = EntityHelper.GetProductByLookup(new BusinessString(CodeText.Text), false);
+			if (product == null)
+			{
+				UpdateFieldsForProduct(product);
+				return;
+			}
 			PurchaseOrder po = EntityContext2.Load<PurchaseOrder>(CurrentTask.PurchaseOrderId);
 			// At most one line per product is looked up, so scanning a product already on the
 			// order adds to that line rather than making a new one.
@@ -180,7 +184,7 @@ namespace HandheldApp
 					poLine.Received += Convert.ToInt32(QuantityText.Text);
 				}
 			}
-			catch(FormatException)
+			catch(Exception ex) when (ex is FormatException || ex is OverflowException)
 			{
 				DisplayAlert("Quantity is invalid.");
 				SetFocus(QuantityText);

@@ -82,6 +82,8 @@ namespace HandheldApp
             // rebound data.
             PageBackButton.Enabled = TransferGrid.CurrentPageIndex != 0;
             PageNextButton.Enabled = TransferGrid.CurrentPageIndex < TransferGrid.PageCount - 1;
+            // Edit and Receive act on the selected line, so they are disabled while there is none.
+            EditButton.Enabled = ReceiveButton.Enabled = TransferGrid.Items.Count > 0;
         }
 
         protected void BackButton_Click(object sender, EventArgs e)
@@ -120,8 +122,7 @@ namespace HandheldApp
 
         protected void EditButton_Click(object sender, EventArgs e)
         {
-            // SelectedItem is null when no row is selected, so these handlers rely on a row having
-            // been selected.
+            // SelectedItem is null when no row is selected; Edit and Receive are disabled then.
             CurrentTask.SelectedLineId =
                  new BusinessId(int.Parse(TransferGrid.SelectedItem.Cells[1].Text, CultureInfo.InvariantCulture));
             Response.Redirect("TransferInItem.aspx");

@@ -77,6 +77,13 @@ namespace HandheldApp
 
             //Get our product
             Product prod = EntityHelper.GetProductByLookup(new BusinessString(CodeText.Text),false);
+            // A code that matches no product is reported as on a scan, and nothing is saved.
+            if (prod == null)
+            {
+                ClearFields();
+                DisplayNewItemPage();
+                return;
+            }
             //Get our current purchase order
             PurchaseOrder purchaseOrder = efactory.Load<PurchaseOrder>(purchaseOrderId);
 
@@ -110,14 +117,14 @@ namespace HandheldApp
                 errorFocus = CostText;
                 errorMsg = "Cost is invalid.";
                 // Ensure that dollar and cents are properly formatted.
-                string cost = Regex.Replace(CostText.Text, @"\s*\$?\s*(?<dollars>\d+)(?<cents>(.\d{1,2}))", "${dollars}${cents}");
+                string cost = Regex.Replace(CostText.Text, @"\s*\$?\s*(?<dollars>\d+)(?<cents>(.\d{1,2}))?", "${dollars}${cents}");
                 // Remove commas.
                 cost = Regex.Replace(cost, @",", "");
                 // Convert.ToDecimal uses the current culture, so the accepted decimal separator
                 // depends on the server culture.
                 purchaseOrderLine.Price = new BusinessMoney(Convert.ToDecimal(cost));
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 DisplayAlert(errorMsg);
                 SetFocus(errorFocus);
@@ -277,9 +284,8 @@ namespace HandheldApp
         }
         private void DisplayConfirm(string msg)
         {
-            // Backslashes are escaped before quotes, so the backslashes added for the quotes are
-            // not escaped twice.
-            string safeMsg = msg.Replace("\\", "\\\\").Replace("'", "\\'");
+            // The message carries the product's name, so it is encoded as a script string.
+            string safeMsg = HttpUtility.JavaScriptStringEncode(msg);
             // If the user cancels, the fields are cleared and Accept is disabled on the client so
             // the line cannot be saved as shown.
             String eval = "<script language='javascript'> if (!confirm('" + safeMsg + "'))" +
@@ -300,17 +306,17 @@ namespace HandheldApp
         
         private void DisplayNewItemPage()
         {
-            // The lookup code and supplier id are read from the form on the client and added to
-            // the query string unencoded.
+            // The lookup code and supplier id are read from the form on the client; the code is
+            // encoded for the query string.
             String eval = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');" +
-                                "if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value + '&SupplierId=' + document.forms.Form1.supplierIdField.value);" +
+                                "if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=' + encodeURIComponent(document.forms.Form1.CodeText.value) + '&SupplierId=' + document.forms.Form1.supplierIdField.value);" +
                             "</script>";
             ClientScript.RegisterStartupScript(this.GetType(), "ConfirmationBox", eval);
         }
         protected void NewItemButton_Click(object sender, EventArgs e)
         {
             // Unlike the scripted prompt, this link does not pass the SupplierId.
-            Response.Redirect("EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=" + CodeText.Text);
+            Response.Redirect("EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=" + HttpUtility.UrlEncode(CodeText.Text));
         }
     }
 }

@@ -95,6 +95,8 @@ namespace HandheldApp
             // the grid has been bound.
             PageBackButton.Enabled = TransferGrid.CurrentPageIndex != 0;
             PageNextButton.Enabled = TransferGrid.CurrentPageIndex < TransferGrid.PageCount - 1;
+            // Edit and Issue act on the selected line, so they are disabled while there is none.
+            EditButton.Enabled = IssueButton.Enabled = TransferGrid.Items.Count > 0;
         }
 
         protected void BackButton_Click(object sender, EventArgs e)
@@ -115,7 +117,7 @@ namespace HandheldApp
             CurrentTask.SelectedLineId = new BusinessId(
                 int.Parse(TransferGrid.SelectedItem.Cells[1].Text, CultureInfo.InvariantCulture));
             // The Redirect ends the request, so nothing placed after it would run.
-            Response.Redirect("ReceiveItem.aspx?ReturnUrl=PODetails.aspx");
+            Response.Redirect("ReceiveItem.aspx?ReturnUrl=TransferOutDetails.aspx");
         }
 
         protected void PageBackButton_Click(object sender, EventArgs e)

@@ -5,11 +5,12 @@ using Xunit;
 
 public class TransferTests
 {
-    /// <summary>A transfer in from a supplier, besides the shipped ones.</summary>
+    /// <summary>A transfer in from a supplier and a transfer out with no lines, besides the shipped ones.</summary>
     private static void AddSupplierTransfer(XDocument store)
     {
         store.Root.Add(XElement.Parse("<PurchaseOrder><Id>6</Id><PONumber>TI-2000</PONumber><POTitle>Returned stock</POTitle>" +
-            "<Created>2026-12-04T08:00:00</Created><POStatus>Open</POStatus><POType>4</POType><SupplierId>1</SupplierId></PurchaseOrder>"));
+            "<Created>2026-12-04T08:00:00</Created><POStatus>Open</POStatus><POType>4</POType><SupplierId>1</SupplierId></PurchaseOrder>"),
+            XElement.Parse("<PurchaseOrder><Id>7</Id><PONumber>TO-3002</PONumber><POStatus>Open</POStatus><POType>3</POType><To>Depot</To></PurchaseOrder>"));
     }
 
     private static string[] Fields(Page page, params string[] names)
@@ -26,6 +27,8 @@ public class TransferTests
             Assert.Equal(new[] { "TI-2000", "TI-2001" }, page.SelectOptions("PONumberDropDown").Select(o => o.Value));
             Assert.Equal(new[] { "Returned stock", "12/4/2026", "Supplier", "Acme Foods" },
                 new[] { page.Text("TitleText"), page.Text("DateText"), page.Text("TransferType"), page.Text("ShipToText") });
+            Page empty = page.Click("ContentsButton");
+            Assert.True(empty.Disabled("EditButton") && empty.Disabled("ReceiveButton"));
             page = page.Change("PONumberDropDown", "2");
             Assert.Equal(new[] { "Inter-Store", "Harbor Mall Store" }, new[] { page.Text("TransferType"), page.Text("ShipToText") });
             Assert.Equal("/ReceiveTransferItem.aspx?ReturnUrl=SelectTransferIn.aspx", page.Click("NextButton").Uri.PathAndQuery);
@@ -33,11 +36,13 @@ public class TransferTests
             Assert.Equal("movement.htm", page.Click("BackButton").Path);
 
             page = site.Browser().Open("SelectTransferOut.aspx");
-            Assert.Equal(new[] { "TO-3001" }, page.SelectOptions("PONumberDropDown").Select(o => o.Value));
+            Assert.Equal(new[] { "TO-3001", "TO-3002" }, page.SelectOptions("PONumberDropDown").Select(o => o.Value));
             Assert.Equal(new[] { "To the warehouse", "Standard", "Central Warehouse" },
                 new[] { page.Text("TitleText"), page.Text("TransferType"), page.Text("ShipToText") });
             Assert.Equal("/IssueTransferItem.aspx?ReturnUrl=SelectTransferOut.aspx", page.Click("NextButton").Uri.PathAndQuery);
             Assert.Equal("Transfer# TO-3001", page.Click("ContentButton").Text("pageTitle"));
+            empty = page.Change("PONumberDropDown", "7").Click("ContentButton");
+            Assert.True(empty.Disabled("EditButton") && empty.Disabled("IssueButton"));
             Assert.Equal("movement.htm", page.Click("BackButton").Path);
         }
     }
@@ -81,24 +86,26 @@ public class TransferTests
             Assert.Equal(new[] { "6", "1.75", "Orange Juice" }, new[] { "Ordered", "Price", "ItemDescription" }.Select(c => site.Row("PurchaseOrderLine", "PurchaseOrderId", "2", "ItemId", "4")[c]));
             page = page.Change("CodeText", "1002");
             Assert.Equal(new[] { "10", "$0.90" }, Fields(page, "OrderedText", "CostText"));
-            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value", page.Change("CodeText", "7777").Html);
+            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferInItem.aspx&LookupCode=' + encodeURIComponent(document.forms.Form1.CodeText.value)", page.Set("CodeText", "7777").Click("AcceptButton").Html);
 
             page = site.Browser().Open("SelectTransferOut.aspx").Click("ContentButton").Click("ScanButton").Change("CodeText", "1001");
             Assert.Equal(new[] { "Potato Chips", "$1.20", "40", "5", "1" }, Fields(page, "DescriptionText", "CostText", "OnHandText", "CommittedText", "OrderedText"));
             Assert.Empty(page.Alerts);
             Assert.Contains("Cost is invalid.", page.Set("CostText", "free").Click("AcceptButton").Alerts);
             Assert.Contains("Quantity ordered is invalid.", page.Set("OrderedText", "many").Click("AcceptButton").Alerts);
+            Assert.Contains("Quantity ordered is invalid.", page.Set("OrderedText", "99999999999").Click("AcceptButton").Alerts);
             Assert.DoesNotContain(site.Rows("PurchaseOrderLine"), r => r["PurchaseOrderId"] == "3" && r["ItemId"] == "1");
             page.Set("OrderedText", "2").Set("CostText", "$1,200.00").Click("AcceptButton");
             Assert.Equal(new[] { "2", "1200.00" }, new[] { "Ordered", "Price" }.Select(c => site.Row("PurchaseOrderLine", "PurchaseOrderId", "3", "ItemId", "1")[c]));
-            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferOutItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value", page.Change("CodeText", "7777").Html);
+            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferOutItem.aspx&LookupCode=' + encodeURIComponent(document.forms.Form1.CodeText.value)", page.Set("CodeText", "7777").Click("AcceptButton").Html);
         }
     }
 
     [Fact]
     public void TheTransfersSupplierReachesTheItemPages()
     {
-        using (Site site = new Site(store => { AddSupplierTransfer(store); store.Root.Elements("PurchaseOrder").Single(p => (string)p.Element("PONumber") == "TO-3001").Add(new XElement("SupplierId", 1)); }))
+        using (Site site = new Site(store => { AddSupplierTransfer(store); store.Root.Elements("PurchaseOrder").Single(p => (string)p.Element("PONumber") == "TO-3001").Add(new XElement("SupplierId", 1));
+            store.Root.Elements("Product").Single(p => (string)p.Element("LookupCode") == "2001").SetElementValue("Name", "Claw Hammer\n16 oz"); }))
         {
             Browser browser = site.Browser();
             Page page = browser.Open("SelectTransferIn.aspx").Click("ContentsButton").Click("ScanButton");
@@ -106,15 +113,17 @@ public class TransferTests
             page = page.Change("CodeText", "1002");
             Assert.Equal(new[] { "Acme Foods", "$0.85" }, Fields(page, "SupplierText", "CostText"));
             page = page.Change("CodeText", "2001");
-            Assert.Contains("Warning: Product 2001 - Claw Hammer not available from the supplier for this Transfer.", page.Alerts);
+            Assert.Contains("Warning: Product 2001 - Claw Hammer\\n16 oz not available from the supplier for this Transfer.", page.Alerts);
             Assert.DoesNotContain("document.Form1.", page.Html);
             page = browser.Open("SelectTransferOut.aspx").Click("ContentButton").Click("ScanButton").Change("CodeText", "2001");
-            Assert.Contains("Warning: Product 2001 - Claw Hammer not available from the supplier for this Transfer.", page.Alerts);
+            Assert.Contains("Warning: Product 2001 - Claw Hammer\\n16 oz not available from the supplier for this Transfer.", page.Alerts);
             Assert.DoesNotContain("document.Form1.", page.Html);
 
             page = browser.Open("SelectTransferIn.aspx").Click("NextButton").Change("CodeText", "CHIPS");
             Assert.Equal(new[] { "1001", "Acme Foods", "1" }, Fields(page, "CodeText", "SupplierText", "QuantityText"));
-            Assert.Equal("Supplier not found", page.Change("CodeText", "2002")["SupplierText"]);
+            page = page.Change("CodeText", "2002");
+            Assert.Equal("Supplier not found", page["SupplierText"]);
+            Assert.Equal("Product not found", page.Set("CodeText", "7777").Click("AcceptButton")["DescriptionText"]);
         }
     }
 
@@ -141,6 +150,7 @@ public class TransferTests
             page = page.Click("LookupButton").SelectRow("ProductGrid", 4);
             Assert.Equal("/IssueTransferItem.aspx?ProductId=5", page.Uri.PathAndQuery);
             Assert.Equal("Spring Water", page["DescriptionText"]);
+            Assert.Equal("Product not found", page.Set("CodeText", "nothing").Click("AcceptButton")["DescriptionText"]);
         }
     }
 }
