@@ -4,7 +4,7 @@
 <body>
 <form id="Form1" runat="server">
 <h3>Customer Groups</h3>
-<p>E-mail <asp:TextBox id="idEmailText" runat="server" ReadOnly="true" /></p>
+<p>E-mail <asp:TextBox id="idEmailText" runat="server" /></p>
 <asp:CheckBoxList id="idGroupCheckBoxList" runat="server" />
 <asp:Button id="idBackButton" runat="server" Text="Back" OnClick="idBackButton_Click" />
 <asp:Button id="idFinishButton" runat="server" Text="Finish" OnClick="idFinishButton_Click" />

@@ -79,6 +79,8 @@ namespace HandheldApp
 
 		private void SaveGroups(Customer customer)
 		{
+			// The e-mail box is kept on the customer along with the choices.
+			customer.EMail = new EmailAddress(idEmailText.Text);
 			// Replaces the whole membership collection with the checked boxes, so unchecking a box
 			// drops that membership.
 			customer.GroupMemberships = new EntityCollection();

@@ -172,19 +172,24 @@ namespace HandheldApp
         product.DepartmentId = new BusinessId(Convert.ToInt32(idDepartmentList.SelectedValue));
         product.DeptCategoryId = new BusinessId(Convert.ToInt32(idCategoryList.SelectedValue));
         // Only the base price is edited here; the product's other price levels are kept.
-        // Convert.ToDecimal/ToInt32 use the server's current culture and throw on empty or
-        // malformed input.
-        product.Price.Base = new BusinessMoney(Convert.ToDecimal(idPriceText.Text));
-        product.Cost  = new BusinessMoney(Convert.ToDecimal(idCostText.Text));
+        // Price and cost are read in the invariant culture they are shown in; Convert throws on
+        // empty or malformed input.
+        product.Price.Base = new BusinessMoney(Convert.ToDecimal(idPriceText.Text, CultureInfo.InvariantCulture));
+        product.Cost  = new BusinessMoney(Convert.ToDecimal(idCostText.Text, CultureInfo.InvariantCulture));
         product.Quantity = Convert.ToInt32(idQuantityText.Text);
         product.EntityMapper.Save(product);
 
-        ProductSupplier prodSupplier = (ProductSupplier)BusinessRegistry.Factory.CreateEntity<ProductSupplier>();
-        prodSupplier.SupplierId = product.SupplierId;
-        // This must come after the product save so that a new product already has its Id.
-        prodSupplier.ProductId = product.Id;
-        prodSupplier.Cost = product.Cost;
-        prodSupplier.EntityMapper.Save(prodSupplier);
+        // The supplier link is made only when the product has none for this supplier yet.
+        product.LoadAssociations();
+        if (product.ProductSuppliers.Find(delegate(Entity e) { return ((ProductSupplier)e).SupplierId == product.SupplierId; }) == null)
+        {
+          ProductSupplier prodSupplier = (ProductSupplier)BusinessRegistry.Factory.CreateEntity<ProductSupplier>();
+          prodSupplier.SupplierId = product.SupplierId;
+          // This must come after the product save so that a new product already has its Id.
+          prodSupplier.ProductId = product.Id;
+          prodSupplier.Cost = product.Cost;
+          prodSupplier.EntityMapper.Save(prodSupplier);
+        }
 
         dataAccess.Complete();
       }
@@ -263,8 +268,8 @@ namespace HandheldApp
       }
       
       idCodeText.Text = product.LookupCode;
-      // Invariant culture gives "12.50" whatever the server culture is. The save path parses with
-      // the current culture instead.
+      // Invariant culture gives "12.50" whatever the server culture is; the save path reads it the
+      // same way.
       idCostText.Text = ((decimal) product.Cost).ToString(System.Globalization.CultureInfo.InvariantCulture);
       idPriceText.Text = ((decimal) product.Price.Base).ToString(System.Globalization.CultureInfo.InvariantCulture);
       idQuantityText.Text = product.Quantity.ToString(System.Globalization.CultureInfo.InvariantCulture);
@@ -276,6 +281,7 @@ namespace HandheldApp
       idItemText.Text = "";
       idSupplierList.SelectedIndex = 0;
       idDepartmentList.SelectedIndex = 0;
+      PopulateCategoryDropDown();
       idCategoryList.SelectedIndex = 0;
       idPriceText.Text = "0.00";
       idCostText.Text = "0.00";

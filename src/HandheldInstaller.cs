@@ -83,10 +83,11 @@ namespace HandheldApp
 				// call Close or Dispose
 				virtualDirectory.CommitChanges();
 			}
-			catch (Exception)
+			finally
 			{
+				// Both entries are closed whether or not the changes were committed.
 				virtualDirectory.Close();
-				throw;
+				webSite.Close();
 			}
 		}
 
@@ -114,11 +115,13 @@ namespace HandheldApp
 			try
 			{
 				string DirToDelete = "IIS://localhost/W3SVC/" + ServerId.ToString() + "/Root";
-				DirectoryEntry entdir = new DirectoryEntry(DirToDelete);
-				Object[] args = {"IIsWebVirtualDir", VirtualDirName};
-				// Any error, including a missing directory, is swallowed, so install, uninstall
-				// and rollback may call this freely.
-				entdir.Invoke("Delete", args);
+				using (DirectoryEntry entdir = new DirectoryEntry(DirToDelete))
+				{
+					Object[] args = {"IIsWebVirtualDir", VirtualDirName};
+					// Any error, including a missing directory, is swallowed, so install, uninstall
+					// and rollback may call this freely.
+					entdir.Invoke("Delete", args);
+				}
 			}
 			catch
 			{

@@ -185,7 +185,8 @@ namespace HandheldApp
 
     protected void BackButton_Click(object sender, System.EventArgs e)
     {
-      Response.Redirect(returnUrl);
+      // Without a usable ReturnUrl, Back goes to the main menu.
+      Response.Redirect(returnUrl ?? "main.htm");
     }
 
     protected void DepartmentDropDown_SelectedIndexChanged(object sender, System.EventArgs e)

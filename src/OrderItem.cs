@@ -78,8 +78,14 @@ namespace HandheldApp
 		{
 			BusinessId poId = CurrentTask.PurchaseOrderId;
 
-			// Product must exist because UI wouldn't allow you to save otherwise
+			// A code that matches no product is reported as on a scan, and nothing is saved.
 			Product product = EntityHelper.GetProductByLookup(new BusinessString(CodeText.Text), false);
+			if (product == null)
+			{
+				ClearFields();
+				DisplayNewItemPage();
+				return;
+			}
 
 			// Purchase Order must exist already
 			PurchaseOrder po = BusinessRegistry.Factory.Load<PurchaseOrder>(poId);
@@ -130,7 +136,7 @@ namespace HandheldApp
 				errorText = "Cost is invalid.";
 
 				// Correct the cost strings so they parse properly.
-				string cost = Regex.Replace(CostText.Text, @"\s*\$?\s*(?<dollars>\d+)(?<cents>(.\d{1,2}))", @"${dollars}${cents}");
+				string cost = Regex.Replace(CostText.Text, @"\s*\$?\s*(?<dollars>\d+)(?<cents>(.\d{1,2}))?", @"${dollars}${cents}");
 				cost = Regex.Replace(cost, @",", "");
 
 				pol.Price = new BusinessMoney(Convert.ToDecimal(cost));
@@ -143,7 +149,7 @@ namespace HandheldApp
 				string rate = Regex.Replace(TaxRateText.Text, @"\s*(?<rate>\d+(.\d+))?\s*\%", @"${rate}");
 				pol.TaxRate = Convert.ToDouble(rate);
 			}
-			catch (FormatException)
+			catch (Exception ex) when (ex is FormatException || ex is OverflowException)
 			{ 
 				DisplayAlert(errorText);
 				SetFocus(badField);
@@ -344,7 +350,7 @@ namespace HandheldApp
 		private void DisplayNewItemPage()
 		{ 
 			string javaScript = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');" +
-				"if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value + '&SupplierId=' + document.forms.Form1.supplierIdField.value);</script>";
+				"if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=' + encodeURIComponent(document.forms.Form1.CodeText.value) + '&SupplierId=' + document.forms.Form1.supplierIdField.value);</script>";
 
 			ClientScript.RegisterStartupScript(this.GetType(),"ConfirmationBox", javaScript);
 		}

@@ -146,6 +146,12 @@ namespace HandheldApp
         {
             // Try to determine the product based on the code
             Product product = EntityHelper.GetProductByLookup(new BusinessString(CodeText.Text), false);
+            // A code that matches no product is reported as on a scan, and nothing is saved.
+            if (product == null)
+            {
+                UpdateFieldsForProduct(product, SupplierMPQCheckBox.Checked);
+                return;
+            }
 
             // Get the purchase order and determine if the product already exists on the PO
             PurchaseOrder purchaseOrder = EntityContext2.Load<PurchaseOrder>(CurrentTask.PurchaseOrderId);
@@ -172,7 +178,7 @@ namespace HandheldApp
                     poLine.Received += Convert.ToInt32(QuantityText.Text);
                 }
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 // A non-numeric quantity leaves the line unsaved and returns the focus to the
                 // quantity box.

@@ -44,6 +44,17 @@ public class EditProductTests
             Assert.Equal("Salted Chips", product["Name"]);
             Assert.Equal("41", product["Quantity"]);
             Assert.Equal(new[] { "2.29", "2.19", "1.99", "2.99" }, new[] { "Level1", "Level2", "Level3", "MSRP" }.Select(c => product[c]));
+            Assert.Equal("1.10", site.Row("ProductSupplier", "ProductId", "1")["Cost"]);
+        }
+    }
+
+    [Fact]
+    public void ASaveReadsPriceAndCostAsTheFormShowsThemWhateverTheServerCulture()
+    {
+        using (Site site = new Site(editConfig: config => config.Root.Element("system.web").Element("globalization").SetAttributeValue("culture", "de-DE")))
+        {
+            site.Browser().Open("EditProduct.aspx?ProductId=1").Click("idSaveButton");
+            Assert.Equal(new[] { "2.49", "1.20" }, new[] { "Base", "Cost" }.Select(c => site.Row("Product", "Id", "1")[c]));
         }
     }
 

@@ -30,6 +30,7 @@ public class ItemLookupTests
             Assert.Equal("/EditProduct.aspx?ProductId=8", chosen.Uri.PathAndQuery);
             Assert.Equal("Tape Measure", chosen["idItemText"]);
             Assert.Equal("/EditProduct.aspx", page.Click("BackButton").Uri.PathAndQuery);
+            Assert.Equal("main.htm", site.Browser().Open("ItemLookup.aspx").Click("BackButton").Path);
         }
     }
 

@@ -93,7 +93,7 @@ public class PurchaseOrderTests
             Assert.Equal(new[] { "", "$2.50", "0.00 %" }, new[] { page["SupplierText"], page["CostText"], page["TaxRateText"] });
             Assert.Contains("Warning: Product 1006 - Trail Mix not available from the supplier for this PO.", page.Alerts);
             Assert.DoesNotContain("document.Form1.", page.Html);
-            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=' + document.forms.Form1.CodeText.value", page.Change("CodeText", "7777").Html);
+            Assert.Contains("if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=OrderItem.aspx&LookupCode=' + encodeURIComponent(document.forms.Form1.CodeText.value)", page.Set("CodeText", "7777").Click("AcceptButton").Html);
         }
     }
 
@@ -109,6 +109,7 @@ public class PurchaseOrderTests
             Assert.Contains("Cost is invalid.", page.Set("CostText", "abc").Click("AcceptButton").Alerts);
             Assert.Contains("Quantity ordered is invalid.", page.Set("OrderedText", "x").Click("AcceptButton").Alerts);
             Assert.Contains("Quantity received is invalid.", page.Set("ReceivedText", "").Click("AcceptButton").Alerts);
+            Assert.Contains("Quantity received is invalid.", page.Set("ReceivedText", "99999999999").Click("AcceptButton").Alerts);
             Assert.Equal(2, site.Rows("PurchaseOrderLine").Count(r => r["PurchaseOrderId"] == "1"));
 
             page.Set("ReceivedText", "0").Set("OrderedText", "5").Set("CostText", "$1,234.50").Set("TaxRateText", "8.25 %").Click("AcceptButton");
@@ -157,6 +158,7 @@ public class PurchaseOrderTests
             Assert.Equal("/ReceiveItem.aspx?ProductId=7", page.Uri.PathAndQuery);
             Assert.Equal(new[] { "2001", "Claw Hammer", "Not Specified", "1" },
                 new[] { page["CodeText"], page["DescriptionText"], page["SupplierText"], page["QuantityText"] });
+            Assert.Equal("Product not found", page.Set("CodeText", "7777").Click("AcceptButton")["DescriptionText"]);
         }
     }
 }

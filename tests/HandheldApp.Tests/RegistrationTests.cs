@@ -75,9 +75,9 @@ public class RegistrationTests
             page = page.Check("idGroupCheckBoxList$1", true).Click("idBackButton").Click("idNextButton");
             Assert.Null(page["idGroupCheckBoxList$0"]);
             Assert.NotNull(page["idGroupCheckBoxList$1"]);
-            Assert.Equal("main.htm", page.Click("idFinishButton").Path);
+            Assert.Equal("main.htm", page.Set("idEmailText", "eve@example.org").Click("idFinishButton").Path);
 
-            string id = site.Row("Customer", "EMail", "eve@example.com")["Id"];
+            string id = site.Row("Customer", "EMail", "eve@example.org")["Id"];
             Assert.Equal("2", id);
             var membership = site.Row("GroupMembership", "PartyId", id);
             Assert.Equal(new[] { "2", "1" }, new[] { membership["GroupId"], membership["MembershipState"] });

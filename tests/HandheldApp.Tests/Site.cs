@@ -21,7 +21,8 @@ public sealed class Site : IDisposable
     public readonly string Url;
 
     /// <param name="editStore">Changes the shipped store before the host starts.</param>
-    public Site(Action<XDocument> editStore = null)
+    /// <param name="editConfig">Changes the copy's web.config before the host starts.</param>
+    public Site(Action<XDocument> editStore = null, Action<XDocument> editConfig = null)
     {
         string src = Path.Combine(Root, "src");
         Directory.CreateDirectory(Path.Combine(folder, "bin"));
@@ -33,6 +34,9 @@ public sealed class Site : IDisposable
         XDocument store = XDocument.Load(Path.Combine(src, "App_Data", "Retail.xml"));
         editStore?.Invoke(store);
         store.Save(StorePath);
+        XDocument config = XDocument.Load(Path.Combine(folder, "web.config"));
+        editConfig?.Invoke(config);
+        config.Save(Path.Combine(folder, "web.config"));
 
         int port = FreePort();
         Url = "http://127.0.0.1:" + port + "/";
