@@ -34,9 +34,12 @@ public sealed class Site : IDisposable
         XDocument store = XDocument.Load(Path.Combine(src, "App_Data", "Retail.xml"));
         editStore?.Invoke(store);
         store.Save(StorePath);
-        XDocument config = XDocument.Load(Path.Combine(folder, "web.config"));
-        editConfig?.Invoke(config);
-        config.Save(Path.Combine(folder, "web.config"));
+        if (editConfig != null)
+        {
+            XDocument config = XDocument.Load(Path.Combine(folder, "web.config"));
+            editConfig(config);
+            config.Save(Path.Combine(folder, "web.config"));
+        }
 
         int port = FreePort();
         Url = "http://127.0.0.1:" + port + "/";
