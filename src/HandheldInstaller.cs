@@ -29,20 +29,20 @@ namespace HandheldApp
 			Logger.LogNotice(LogCategory.Setup, "Creating EvtRetail Virtual Directory for Path {0}", assemblyPath);
 			// Any existing directory with this name is removed first so that Children.Add does not
 			// fail because the name is taken.
-			DeleteVirtualDirectory(1, "EVTRetail");
-			CreateVirtualDirectory(1, "EVTRetail", assemblyPath, "EVTRetail", true);
+			DeleteVirtualDirectory(1, VirtualDirectoryName);
+			CreateVirtualDirectory(1, VirtualDirectoryName, assemblyPath, AppFriendlyName, true);
 		}
 
 		public override void Uninstall(System.Collections.IDictionary savedState)
 		{
 			base.Uninstall (savedState);
-			DeleteVirtualDirectory(1, "EVTRetail");
+			DeleteVirtualDirectory(1, VirtualDirectoryName);
 		}
 
 		public override void Rollback(System.Collections.IDictionary savedState)
 		{
 			base.Rollback (savedState);
-			DeleteVirtualDirectory(1, "EVTRetail");
+			DeleteVirtualDirectory(1, VirtualDirectoryName);
 		}
 
 		#endregion
