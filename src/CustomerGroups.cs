@@ -26,7 +26,7 @@ namespace HandheldApp
 
 				if (!BusinessType.IsNull(customer.EMail))
 				{
-					idEmailText.Text = (string)customer.EMail;
+					idEmailText.Text = customer.EMail;
 				}
 
 				string[] fieldNames = { "Id", "Name" };

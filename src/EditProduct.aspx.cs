@@ -183,7 +183,7 @@ namespace HandheldApp
         product.LoadAssociations();
         if (product.ProductSuppliers.Find(delegate(Entity e) { return ((ProductSupplier)e).SupplierId == product.SupplierId; }) == null)
         {
-          ProductSupplier prodSupplier = (ProductSupplier)BusinessRegistry.Factory.CreateEntity<ProductSupplier>();
+          ProductSupplier prodSupplier = BusinessRegistry.Factory.CreateEntity<ProductSupplier>();
           prodSupplier.SupplierId = product.SupplierId;
           // This must come after the product save so that a new product already has its Id.
           prodSupplier.ProductId = product.Id;
@@ -233,7 +233,7 @@ namespace HandheldApp
     private void PopulateProductFields( Product product)
     {
       idCodeText.Text = product.LookupCode;
-      idItemText.Text = (string) product.Name;
+      idItemText.Text = product.Name;
       // Setting SelectedValue to a value that is not in the list throws
       // ArgumentOutOfRangeException; in that case the list falls back to "<None>".
       try

@@ -175,7 +175,7 @@ namespace HandheldApp
 					// A new line starts with Ordered equal to Received, so a transfer line records
 					// what was actually issued.
 					poLine.Received = Convert.ToInt32(QuantityText.Text);
-					poLine.Ordered = (double) poLine.Received;
+					poLine.Ordered = poLine.Received;
 				}
 				else
 				{

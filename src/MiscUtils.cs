@@ -56,7 +56,7 @@ namespace HandheldApp
     /// </summary>
     public static decimal ConvertDecimal(object objIn)
     {
-      return ConvertDecimal(objIn, (decimal) 0);
+      return ConvertDecimal(objIn, 0m);
     }
     public static decimal ConvertDecimal(object objIn, decimal decDefault)
     {

@@ -178,12 +178,12 @@ namespace HandheldApp
 			if (pol != null)
 			{
 				AcceptButton.Enabled = true;
-				CodeText.Text = (string)pol.POProduct.LookupCode;
-				DescriptionText.Text = (string)pol.POProduct.Name;
+				CodeText.Text = pol.POProduct.LookupCode;
+				DescriptionText.Text = pol.POProduct.Name;
 				ProductSupplier supplier  = GetProductSupplierFromProduct(pol.POProduct);
 				if (supplier != null)
 				{
-					SupplierText.Text = (string)supplier.SupplierMember.Name;
+					SupplierText.Text = supplier.SupplierMember.Name;
 				}
 				// Note that the order multiple is NOT used for the POL item entry, use quantity ordered instead.
 				CostText.Text = pol.Price.Value.ToString("C");
@@ -260,8 +260,8 @@ namespace HandheldApp
 			}
 
 			// New line item: init fields from the product.
-			CodeText.Text = (string)product.LookupCode;
-			DescriptionText.Text = (string)product.Name;
+			CodeText.Text = product.LookupCode;
+			DescriptionText.Text = product.Name;
 			ReceivedText.Text = "0";
 
 			// Defaults
@@ -279,7 +279,7 @@ namespace HandheldApp
 			}
 			else
 			{
-				supplierName = (string)supplier.SupplierMember.Name;
+				supplierName = supplier.SupplierMember.Name;
 				if (SupplierMPQCheckBox.Checked)
 				{
 					// With the master-pack box checked, the default ordered quantity is the

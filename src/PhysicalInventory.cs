@@ -185,8 +185,8 @@ namespace HandheldApp
 			if (product != null)
 			{
 				// Product found, put info up on the screen
-				idCodeText.Text = (string)product.LookupCode;
-				idDescriptionText.Text = (string)product.Name;
+				idCodeText.Text = product.LookupCode;
+				idDescriptionText.Text = product.Name;
 				// Defaults the quantity to 1 so that a single scan followed by Save counts one
 				// unit.
 				idQuantityText.Text = "1";

@@ -73,7 +73,7 @@ namespace HandheldApp
 				return;
 			}
 
-			idProductName.Text = (string) product.Name;
+			idProductName.Text = product.Name;
 			idBasePriceText.Text = ((decimal) product.Price.Base).ToString("C");
 			idPriceAText.Text = ((decimal) product.Price.Level1).ToString("C");
 			idPriceBText.Text = ((decimal) product.Price.Level2).ToString("C");

@@ -62,7 +62,7 @@ namespace HandheldApp
                     Product product = BusinessRegistry.Factory.Load<Product>(productId);
                     if (product != null)
                     {
-                        CodeText.Text = (string)product.LookupCode;
+                        CodeText.Text = product.LookupCode;
                         UpdateFieldsForProduct(product, SupplierMPQCheckBox.Checked);
                     }
                 }
@@ -239,8 +239,8 @@ namespace HandheldApp
 
             DescriptionText.CssClass = "CssText";
 
-            CodeText.Text = (string)product.LookupCode;
-            DescriptionText.Text = (string)product.Name;
+            CodeText.Text = product.LookupCode;
+            DescriptionText.Text = product.Name;
 
             // Defaults to receiving one unit; the master pack quantity replaces it only when a
             // matching supplier is found and useMPQ is set.
@@ -260,7 +260,7 @@ namespace HandheldApp
                 var supplier = (ProductSupplier)product.ProductSuppliers.Find(e => ((ProductSupplier)e).SupplierId == supplierId);
                 if (supplier != null)
                 {
-                    SupplierText.Text = (string)supplier.SupplierMember.Name;
+                    SupplierText.Text = supplier.SupplierMember.Name;
                     SupplierText.CssClass = "CssText";
 
                     // If the checkbox is selected, use the MPQ

@@ -59,7 +59,7 @@ namespace HandheldApp
                     Product product = BusinessRegistry.Factory.Load<Product>(productId);
                     if (product != null)
                     {
-                        CodeText.Text = (string)product.LookupCode;
+                        CodeText.Text = product.LookupCode;
                         // false here and in CodeText_TextChanged means the master pack quantity is
                         // never applied on transfers.
                         UpdateFieldsForProduct(product, false);
@@ -232,8 +232,8 @@ namespace HandheldApp
 
             DescriptionText.CssClass = "CssText";
 
-            CodeText.Text = (string)product.LookupCode;
-            DescriptionText.Text = (string)product.Name;
+            CodeText.Text = product.LookupCode;
+            DescriptionText.Text = product.Name;
 
             // The quantity to receive always starts at one here.
             receive = "1";
@@ -251,7 +251,7 @@ namespace HandheldApp
                 var supplier = (ProductSupplier)product.ProductSuppliers.Find(e => ((ProductSupplier)e).SupplierId == supplierId);
                 if (supplier != null)
                 {
-                    SupplierText.Text = (string)supplier.SupplierMember.Name;
+                    SupplierText.Text = supplier.SupplierMember.Name;
                     SupplierText.CssClass = "CssText";
                 }
                 else

@@ -95,11 +95,11 @@ namespace HandheldApp
 			if (PONumberDropDown.Items.Count > 0)
 			{
 				BusinessId poId = CurrentTask.PurchaseOrderId;
-				PurchaseOrder purchaseOrder = (PurchaseOrder)BusinessRegistry.Factory.Load<PurchaseOrder>(poId);
+				PurchaseOrder purchaseOrder = BusinessRegistry.Factory.Load<PurchaseOrder>(poId);
 				if (purchaseOrder != null)
 				{
 					title = purchaseOrder.POTitle;
-					date = ((DateTime) purchaseOrder.Created).ToShortDateString();
+					date = purchaseOrder.Created.ToShortDateString();
 					// The item pages read the transfer's supplier from the task.
 					CurrentTask.SupplierId = purchaseOrder.SupplierId;
 					// A supplier takes precedence over another store; if neither is set, the first
@@ -107,7 +107,7 @@ namespace HandheldApp
 					if (!BusinessType.IsNull(purchaseOrder.SupplierId))
 					{
 						transferType = "Supplier";
-						Supplier supplier = (Supplier)BusinessRegistry.Factory.Load<Supplier>(purchaseOrder.SupplierId);
+						Supplier supplier = BusinessRegistry.Factory.Load<Supplier>(purchaseOrder.SupplierId);
 						if (supplier != null)
 						{
 							comment = supplier.Name;
@@ -120,7 +120,7 @@ namespace HandheldApp
 					else if (!BusinessType.IsNull(purchaseOrder.OtherStoreId))
 					{
 						transferType = "Inter-Store";
-						Store store = (Store)BusinessRegistry.Factory.Load<Store>(purchaseOrder.OtherStoreId);
+						Store store = BusinessRegistry.Factory.Load<Store>(purchaseOrder.OtherStoreId);
 						if (store != null)
 						{
 							comment = store.ToString();

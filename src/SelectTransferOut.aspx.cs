@@ -164,7 +164,7 @@ namespace HandheldApp
 						shipToText = po.To;
 						// Only the first line of the ship-to text is shown, cut at the first CR or
 						// LF.
-						char[] terminators = new char[]{(char)0x0a, (char)0x0d};
+						char[] terminators = new char[]{'\n', '\r'};
 						int index = shipToText.IndexOfAny(terminators);
 						// An index of 0 means the text begins with a line break, and then the text
 						// is left uncut.

@@ -11,8 +11,8 @@ namespace HandheldApp
     {
         public const string strSpaceCharacter = " ";
         public const string strCommaCharacter = ",";
-        public const Char ZeroDigit = (Char)'0';
-        public const Char NineDigit = (Char)'9';
+        public const Char ZeroDigit = '0';
+        public const Char NineDigit = '9';
         public const string EmptyString = "";
         
         /// <summary>

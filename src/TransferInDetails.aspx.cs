@@ -60,7 +60,7 @@ namespace HandheldApp
             };
             VSFFactory factory = BusinessRegistry.Factory as VSFFactory;
             PurchaseOrderLine pol = factory.CreateEntity<PurchaseOrderLine>();
-            IPurchaseOrderLineQuery query = pol.Query as IPurchaseOrderLineQuery;
+            IPurchaseOrderLineQuery query = pol.Query;
             ArrayList arrayList = query.QueryLinesForPurchaseOrderId(purchaseOrderId);
             DataSet ds = EntitySupport.EntitiesToDataSet(arrayList, columns);
             ds.Tables[0].DefaultView.Sort = "Updated DESC";

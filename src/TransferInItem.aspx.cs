@@ -64,7 +64,7 @@ namespace HandheldApp
         {
             VSFFactory factory = BusinessRegistry.Factory as VSFFactory;
             PurchaseOrderLine pol = factory.CreateEntity<PurchaseOrderLine>();
-            IPurchaseOrderLineQuery query = pol.Query as IPurchaseOrderLineQuery;
+            IPurchaseOrderLineQuery query = pol.Query;
             PurchaseOrderLine polResult = query.QueryPurchaseOrderLineFromItemId(purchaseOrderId, itemId)
                                                                                         as PurchaseOrderLine;
             return polResult;
