@@ -301,12 +301,12 @@ namespace HandheldApp
 		/// <param name="msg"></param>
 		private void DisplayAlert(string msg)
 		{
-			String mssg;
+			String script;
 			// msg is placed inside a single-quoted JavaScript string, so a message containing an
 			// apostrophe would break the script.
-			mssg = "<script language='javascript'> alert('" + msg + "');</script>";
+			script = "<script language='javascript'> alert('" + msg + "');</script>";
 			// The fixed key "MessageBox" means only one alert is registered for each response.
-			ClientScript.RegisterStartupScript(GetType(), "MessageBox", mssg);
+			ClientScript.RegisterStartupScript(GetType(), "MessageBox", script);
 		}
 
 		/// <summary>
@@ -314,9 +314,9 @@ namespace HandheldApp
 		/// </summary>
 		private void DisplayNewItemPage()
 		{	
-			String mssg;
-			mssg = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');if (ok) document.getElementById('NewItemButton').click()</script>";
-			ClientScript.RegisterStartupScript(GetType(), "ConfirmationBox", mssg);
+			String script;
+			script = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');if (ok) document.getElementById('NewItemButton').click()</script>";
+			ClientScript.RegisterStartupScript(GetType(), "ConfirmationBox", script);
 		}
 
 		/// <summary>

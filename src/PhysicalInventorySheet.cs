@@ -52,8 +52,7 @@ namespace HandheldApp
 		private int GetPhysInvLineCount(BusinessId physInvId)
 		{
 			IPhysicalInventoryEntryQuery entryQuery = BusinessRegistry.Factory.CreateEntity<PhysicalInventoryEntry>().Query;
-			int count = entryQuery.QueryEntryCountForPhysicalInventoryId(physInvId);
-			return count;
+			return entryQuery.QueryEntryCountForPhysicalInventoryId(physInvId);
 		}
 
 		private DataSet GetPhysInvLineDataSet(BusinessId physInvId, int pageNumber, int pageSize)
@@ -101,8 +100,7 @@ namespace HandheldApp
 				entryListPage.Add(entryList[index]);
 			}
 
-			DataSet data = EntitySupport.EntitiesToDataSet(entryListPage, entryFieldNames, correctedFieldNames);
-			return data;
+			return EntitySupport.EntitiesToDataSet(entryListPage, entryFieldNames, correctedFieldNames);
 		}
 
 		private void LoadPhysInvGrid()

@@ -115,7 +115,7 @@ namespace HandheldApp
 			string date = ""; 
 			string shipToText = "";
 			bool enableButton = false;
-			string supplier = "";
+			string transferType = "";
 
 			if (PONumberDropDown.Items.Count > 0)
 			{
@@ -131,7 +131,7 @@ namespace HandheldApp
 					// as a supplier order.
 					if (!BusinessType.IsNull(po.SupplierId))
 					{
-						supplier = "Supplier"; 
+						transferType = "Supplier"; 
 						Supplier s = BusinessRegistry.Factory.Load<Supplier>(po.SupplierId);
 						if (s!=null)
 						{
@@ -145,7 +145,7 @@ namespace HandheldApp
 					}
 					else if (!BusinessType.IsNull(po.OtherStoreId))
 					{
-						supplier = "Inter-Store"; 
+						transferType = "Inter-Store"; 
 						Store s = BusinessRegistry.Factory.Load<Store>(po.OtherStoreId);
 						if (s!=null)
 						{
@@ -160,7 +160,7 @@ namespace HandheldApp
 					{
 						// Not receiving against a supplier or store.  Take just the
 						// Ship TO information from the top of the screen.
-						supplier = "Standard";
+						transferType = "Standard";
 						shipToText = po.To;
 						// Only the first line of the ship-to text is shown, cut at the first CR or
 						// LF.
@@ -180,7 +180,7 @@ namespace HandheldApp
 
 			TitleText.InnerText = title;
 			DateText.InnerText = date;
-			TransferType.InnerText = supplier;
+			TransferType.InnerText = transferType;
 			ShipToText.InnerText = shipToText;
 			NextButton.Enabled = enableButton;
 		}

@@ -65,9 +65,7 @@ namespace HandheldApp
             VSFFactory factory = BusinessRegistry.Factory as VSFFactory;
             PurchaseOrderLine pol = factory.CreateEntity<PurchaseOrderLine>();
             IPurchaseOrderLineQuery query = pol.Query;
-            PurchaseOrderLine polResult = query.QueryPurchaseOrderLineFromItemId(purchaseOrderId, itemId)
-                                                                                        as PurchaseOrderLine;
-            return polResult;
+            return query.QueryPurchaseOrderLineFromItemId(purchaseOrderId, itemId) as PurchaseOrderLine;
         }
 
         protected void AcceptButton_Click(object sender, EventArgs e)
@@ -275,8 +273,8 @@ namespace HandheldApp
         }
         private void DisplayAlert(string msg)
         {
-            String eval = "<script language='javascript'> alert('" + msg + "');</script>";
-            ClientScript.RegisterStartupScript(this.GetType(), "MessageBox", eval);
+            String script = "<script language='javascript'> alert('" + msg + "');</script>";
+            ClientScript.RegisterStartupScript(this.GetType(), "MessageBox", script);
         }
         private void DisplayConfirm(string msg)
         {
@@ -284,7 +282,7 @@ namespace HandheldApp
             string safeMsg = HttpUtility.JavaScriptStringEncode(msg);
             // If the user cancels, the fields are cleared and Accept is disabled on the client so
             // the line cannot be saved as shown.
-            String eval = "<script language='javascript'> if (!confirm('" + safeMsg + "'))" +
+            String script = "<script language='javascript'> if (!confirm('" + safeMsg + "'))" +
                                 "{" +
                                 "document.forms.Form1.DescriptionText.value=\"\";" +
                                 "document.forms.Form1.SupplierText.value=\"\";" +
@@ -292,7 +290,7 @@ namespace HandheldApp
                                 "document.forms.Form1.CostText.value=\"\";" +
                                 "document.forms.Form1.AcceptButton.disabled=true;" +
                         "}</script>";
-            ClientScript.RegisterStartupScript(this.GetType(), "ConfirmMessage", eval);
+            ClientScript.RegisterStartupScript(this.GetType(), "ConfirmMessage", script);
         }
 
         protected void DetailsButton_Click(object sender, EventArgs e)
@@ -304,10 +302,10 @@ namespace HandheldApp
         {
             // The lookup code and supplier id are read from the form on the client; the code is
             // encoded for the query string.
-            String eval = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');" +
+            String script = "<script language='javascript'> var ok=confirm('Product not found.  Press OK to create a new product.');" +
                                 "if (ok) window.location.assign('EditProduct.aspx?ReturnUrl=TransferOutItem.aspx&LookupCode=' + encodeURIComponent(document.forms.Form1.CodeText.value) + '&SupplierId=' + document.forms.Form1.supplierIdField.value);" +
                             "</script>";
-            ClientScript.RegisterStartupScript(this.GetType(), "ConfirmationBox", eval);
+            ClientScript.RegisterStartupScript(this.GetType(), "ConfirmationBox", script);
         }
         protected void NewItemButton_Click(object sender, EventArgs e)
         {
