@@ -25,7 +25,7 @@ namespace HandheldApp
         {
             if (!IsPostBack)
             {
-                VSFFactory efactory = BusinessRegistry.Factory as VSFFactory;
+                VSFFactory efactory = BusinessRegistry.Factory;
                 PurchaseOrder purchaseOrder = efactory.Load<PurchaseOrder>(CurrentTask.PurchaseOrderId);
                 if (purchaseOrder != null)
                 {
@@ -58,7 +58,7 @@ namespace HandheldApp
                                 "Received",
                                 "Updated"
             };
-            VSFFactory factory = BusinessRegistry.Factory as VSFFactory;
+            VSFFactory factory = BusinessRegistry.Factory;
             PurchaseOrderLine pol = factory.CreateEntity<PurchaseOrderLine>();
             IPurchaseOrderLineQuery query = pol.Query;
             ArrayList arrayList = query.QueryLinesForPurchaseOrderId(purchaseOrderId);

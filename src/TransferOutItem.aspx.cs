@@ -34,7 +34,7 @@ namespace HandheldApp
                     // to choose between staying on the page and going back.
                     CodeText.Enabled = false;
                     TaskLabel.InnerText = "Edit " + TaskLabel.InnerText;
-                    VSFFactory efactory = BusinessRegistry.Factory as VSFFactory;
+                    VSFFactory efactory = BusinessRegistry.Factory;
                     PurchaseOrderLine purchaseOrderLine = efactory.Load<PurchaseOrderLine>(CurrentTask.SelectedLineId);
                     if (purchaseOrderLine != null)
                         UpdateFieldsForPOLine(purchaseOrderLine);
@@ -62,7 +62,7 @@ namespace HandheldApp
         private PurchaseOrderLine GetPurchaseOrderLineByItemId(BusinessId purchaseOrderId,
                                                            BusinessId itemId)
         {
-            VSFFactory factory = BusinessRegistry.Factory as VSFFactory;
+            VSFFactory factory = BusinessRegistry.Factory;
             PurchaseOrderLine pol = factory.CreateEntity<PurchaseOrderLine>();
             IPurchaseOrderLineQuery query = pol.Query;
             return query.QueryPurchaseOrderLineFromItemId(purchaseOrderId, itemId) as PurchaseOrderLine;
@@ -71,7 +71,7 @@ namespace HandheldApp
         protected void AcceptButton_Click(object sender, EventArgs e)
         {
             BusinessId purchaseOrderId = CurrentTask.PurchaseOrderId;
-            VSFFactory efactory = BusinessRegistry.Factory as VSFFactory;
+            VSFFactory efactory = BusinessRegistry.Factory;
 
             //Get our product
             Product prod = EntityHelper.GetProductByLookup(new BusinessString(CodeText.Text), false);
@@ -196,7 +196,7 @@ namespace HandheldApp
         }
         private void SetFieldsForProductId(int productId)
         {
-            VSFFactory factory = BusinessRegistry.Factory as VSFFactory;
+            VSFFactory factory = BusinessRegistry.Factory;
             Product product = factory.Load<Product>(new BusinessId(productId));
             if (product == null)
             {
